@@ -1,0 +1,103 @@
+using System.Collections;
+using UnityEngine;
+using UnityEngine.UI;
+using UnityEngine.Video;
+using Rewired;
+using System.Collections.Generic;
+
+public partial class TutorialSubPanel : MonoBehaviour
+{
+    [SerializeField] private GameObject[] TutorialPanels;
+    [SerializeField] private Image[] _dots;
+    private IList<Player> _players;
+
+    public static bool AllowTabMovement;
+
+    private int _currentPanel;
+
+	void Start () {
+        _players = ReInput.players.GetPlayers();
+        UpdatePanels();
+	}
+
+    private void Update()
+    {
+        if (AllowTabMovement)
+        {
+            for (int i = 0; i < _players.Count; i++)
+            {
+                if (_players[i].GetButtonDown("UITabLeft"))
+                {
+                    PreviousPanel();
+                }
+                if (_players[i].GetButtonDown("UITabRight"))
+                {
+                    NextPanel();
+                }
+            }
+        }
+
+    }
+
+    private void UpdatePanels()
+    {
+        
+        for (int i = 0; i < TutorialPanels.Length; i++)
+        {
+            if (i == _currentPanel)
+            {
+                TutorialPanels[i].SetActive(true);
+                if (TutorialPanels[i].GetComponent<VideoPlayer>() != null)
+                {
+                    StartCoroutine(playVideo());
+                }
+                _dots[i].color = _activeColor;
+            }
+            else
+            {
+                TutorialPanels[i].SetActive(false);
+                _dots[i].color = _inactiveColor;
+            }
+        }
+    }
+
+    public void NextPanel()
+    {
+        _currentPanel = (_currentPanel + 1) % TutorialPanels.Length;
+        UpdatePanels();
+    }
+
+    public void PreviousPanel()
+    {
+        _currentPanel--;
+        if (_currentPanel < 0)
+        {
+            _currentPanel = TutorialPanels.Length - 1;
+        }
+        UpdatePanels();
+    }
+
+    private IEnumerator playVideo()
+    {
+
+        RawImage _image = TutorialPanels[_currentPanel].GetComponentInChildren<RawImage>();
+        VideoPlayer _player = TutorialPanels[_currentPanel].GetComponent<VideoPlayer>();
+        _player.source = VideoSource.VideoClip;
+        _player.audioOutputMode = VideoAudioOutputMode.AudioSource;
+        _player.EnableAudioTrack(0, false);
+
+        _player.Prepare();
+
+        _image.color = new Color(0f, 0f, 0f, 0f);
+
+        while (!_player.isPrepared)
+        {
+            yield return null;
+        }
+
+        _image.color = new Color(0f, 0f, 0f, 0f);
+        _image.texture = _player.texture;
+        _image.color = Color.white;
+        _player.Play();
+    }
+}

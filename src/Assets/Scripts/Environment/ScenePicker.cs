@@ -1,0 +1,7 @@
+using UnityEngine.SceneManagement;
+using UnityEngine;
+
+public class ScenePicker : MonoBehaviour
+{
+    [SerializeField] public string scenePath;
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+using FMODUnity;
+
+[System.Serializable]
+public class FMODTRack {
+    [EventRefAttribute]
+    public string Sound;
+}

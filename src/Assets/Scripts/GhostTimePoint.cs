@@ -1,0 +1,13 @@
+using UnityEngine;
+using System.Collections.Generic;
+using System.Runtime.Serialization.Formatters.Binary;
+
+[System.Serializable]
+public partial class GhostTimePoint {
+    public float TimeStamp;
+}
+
+[System.Serializable]
+public class GhostTimePointList {
+    public List<GhostTimePoint> TimePoints;
+}

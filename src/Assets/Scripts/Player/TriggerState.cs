@@ -1,0 +1,29 @@
+using UnityEngine;
+
+public class TriggerState : MonoBehaviour
+{
+    // tells whether the collider is currently touching a Environment
+    public bool TouchingWall;
+    
+    /// <summary>
+    /// Made for triggers. If the hit is a wall this object will flip TouchingWall
+    /// to true. Else all other hits will just return.
+    /// </summary>
+    /// <param name="hit">the object the collision hit</param>
+    private void OnTriggerEnter(Collider hit)
+    {        
+        if (!hit.transform.CompareTag("Environment"))
+            return;
+        TouchingWall = true;
+    }
+
+    /// <summary>
+    /// Destroyer that will reset the TouchingWall
+    /// </summary>
+    /// <param name="hit">the object the collider hit</param>
+    private void OnTriggerExit(Collider hit)
+    {
+        TouchingWall = false;
+    }
+
+}

@@ -1,0 +1,22 @@
+using UnityEngine;
+using UnityEngine.Video;
+
+
+public class PlayVideoOnActivateObject : MonoBehaviour
+{
+    private void Awake()
+    {
+        GetComponent<VideoPlayer>().Stop();
+        GetComponent<VideoPlayer>().Play();
+    }
+
+    void OnDisable()
+    {
+        GetComponent<VideoPlayer>().Stop();
+    }
+
+	private void Update ()
+    {
+		
+	}
+}

@@ -1,0 +1,25 @@
+using GameSparks.Core;
+
+namespace GameSparks.Api.Responses
+{
+	public class AroundMeLeaderboardResponse_DeathRace : AroundMeLeaderboardResponse{
+		
+		public AroundMeLeaderboardResponse_DeathRace(GSData data) : base(data){}
+		
+		public GSEnumerable<_LeaderboardEntry_DeathRace> Data_DeathRace{
+			get{
+				return new GSEnumerable<_LeaderboardEntry_DeathRace>(response.GetObjectList("data"), (data) => { return new _LeaderboardEntry_DeathRace(data); } );
+			}
+		}
+		public GSEnumerable<_LeaderboardEntry_DeathRace> First_DeathRace{
+			get{
+				return new GSEnumerable<_LeaderboardEntry_DeathRace>(response.GetObjectList("first"), (data) => { return new _LeaderboardEntry_DeathRace(data); } );
+			}
+		}
+		public GSEnumerable<_LeaderboardEntry_DeathRace> Last_DeathRace{
+			get{
+				return new GSEnumerable<_LeaderboardEntry_DeathRace>(response.GetObjectList("last"), (data) => { return new _LeaderboardEntry_DeathRace(data); } );
+			}
+		}
+	}
+}

@@ -1,0 +1,5 @@
+using UnityEngine;
+
+[SelectionBase]
+public class SelectParentScript : MonoBehaviour {
+}
