@@ -1,0 +1,85 @@
+// Stand-in for UnityEngine.UI.Slider and Scrollbar (uGUI): values clamped to their range (whole numbers if set);
+// Slider.onValueChanged raised when the value changes.
+using UnityEngine.Events;
+
+namespace UnityEngine.UI
+{
+    public class Slider : Selectable
+    {
+        public class SliderEvent : UnityEvent<float>
+        {
+        }
+
+        [SerializeField]
+        private float m_MinValue;
+
+        [SerializeField]
+        private float m_MaxValue = 1f;
+
+        [SerializeField]
+        private bool m_WholeNumbers;
+
+        [SerializeField]
+        protected float m_Value;
+
+        [SerializeField]
+        private SliderEvent m_OnValueChanged = new SliderEvent();
+
+        public float minValue
+        {
+            get { return m_MinValue; }
+            set { m_MinValue = value; Set(m_Value); }
+        }
+
+        public float maxValue
+        {
+            get { return m_MaxValue; }
+            set { m_MaxValue = value; Set(m_Value); }
+        }
+
+        public bool wholeNumbers
+        {
+            get { return m_WholeNumbers; }
+            set { m_WholeNumbers = value; Set(m_Value); }
+        }
+
+        public virtual float value
+        {
+            get { return m_WholeNumbers ? Mathf.Round(m_Value) : m_Value; }
+            set { Set(value); }
+        }
+
+        public SliderEvent onValueChanged
+        {
+            get { return m_OnValueChanged; }
+            set { m_OnValueChanged = value; }
+        }
+
+        private void Set(float input)
+        {
+            float newValue = Mathf.Clamp(input, m_MinValue, m_MaxValue);
+            if (m_WholeNumbers)
+            {
+                newValue = Mathf.Round(newValue);
+            }
+            if (m_Value == newValue)
+            {
+                return;
+            }
+            m_Value = newValue;
+            m_OnValueChanged.Invoke(newValue);
+        }
+    }
+
+    public class Scrollbar : Selectable
+    {
+        [SerializeField]
+        private float m_Value;
+
+        public float value
+        {
+            get { return m_Value; }
+            set { m_Value = Mathf.Clamp01(value); }
+        }
+    }
+}
