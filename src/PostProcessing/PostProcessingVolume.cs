@@ -3,6 +3,11 @@ using UnityEngine.PostProcessing;
 
 public partial class PostProcessingVolume : MonoBehaviour
 {
+    private Vector3 _poolVector;
+    private Vector3 DirectionBaseFront;
+    private Vector3 DirectionBaseBack;
+    private ColorGradingModel.Settings _normalColorGradingSettings;
+    private VignetteModel.Settings _normalVignetteSettings;
     [SerializeField]
     private Transform _centerDistancePositionFront;
     [SerializeField]
@@ -13,7 +18,7 @@ public partial class PostProcessingVolume : MonoBehaviour
     private Transform _gradientDistanceBack;
 
     [SerializeField]
-    [Min(0)]
+    [UnityEngine.PostProcessing.Min(0)]
     [Tooltip("Blend factor of the result image.")]
     [Header("Bloom")]
     private float _bloomIntensity;

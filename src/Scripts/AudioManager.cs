@@ -858,6 +858,12 @@ public class AudioManager : MonoBehaviour
         RuntimeManager.PlayOneShotAttached(_playerCrash, ObjectManager.Instance.AllPlayerShips[PlayerIndex]);
     }
 
+    //the ship scraping along another ship: the grind sound on its "Player" material
+    public void PlayShipScrape(int PlayerIndex)
+    {
+        PlayGrindSound(PlayerIndex, false, "Player");
+    }
+
     public void PlayCountdownSound()
     {
         _countDownMusic.start();

@@ -14,7 +14,7 @@ public class GameManager : MonoBehaviour
     /// <summary>
     /// Available Game Modes
     /// </summary>
-    public enum GameMode { QuickRace, Tournament, Count }
+    public enum GameMode { NotSelected, QuickRace, Tournament, Count }
     /// <summary>
     /// Available RaceTypes
     /// </summary>

@@ -9,6 +9,9 @@ using System.Threading;
 
 public partial class TrackManager : MonoBehaviour
 {
+    private volatile Vector3[] _playerShipsPositions_THREAD;
+    private Vector3 _tempVector;
+    private Vector3 _tempVectorThread;
     #region PrivateVariables
     [SerializeField] private GameObject _finishLineposition;
     [SerializeField] private GameObject _reversefinishLineposition;

@@ -11,6 +11,8 @@ using I2.Loc;
 
 //This script manage the awake and destroy of the singleton object carrying game info between the differents scenes
 public partial class GameSetupScript : MonoBehaviour {
+    [SerializeField]
+    private Color _summaryColor;
     //delegate variable for the event OnNameChange
     public delegate void OnVariableChangeDelegate(List<string> newList);
 

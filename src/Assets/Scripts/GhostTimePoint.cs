@@ -4,6 +4,8 @@ using System.Runtime.Serialization.Formatters.Binary;
 
 [System.Serializable]
 public partial class GhostTimePoint {
+    public Vector3 Position;
+    public Quaternion Rotation;
     public float TimeStamp;
 }
 

@@ -209,7 +209,7 @@ public class MenuBehaviour : MonoBehaviour
                         startButton.GetComponent<Button>().Select();
                     }
 
-                    if (GameManager.Instance.CurrentGameType == GameManager.GameType.Single)
+                    if (GameManager.Instance.CurrentGameType == GameManager.GameType.SinglePlayer)
                     {
                         ObjectManager.Instance.GetPlayerShip(0).GetComponent<VehicleControl>().SetControllerVibration(0, 0);
                     }

@@ -6,6 +6,43 @@ using UnityEngine.UI;
 
 public partial class PlayerMessageScript : MonoBehaviour
 {
+    [SerializeField]
+    private Vector3 _lapMessagePosition;
+    [SerializeField]
+    private Vector3 _defaultMessagePosition;
+    [SerializeField]
+    private Color _lapMessageColor;
+    [SerializeField]
+    private Color _lapOutlineColor;
+    [SerializeField]
+    private Color _slowLapMessageColor;
+    [SerializeField]
+    private Color _slowLapOutlineColor;
+    [SerializeField]
+    private Color _fastLapMessageColor;
+    [SerializeField]
+    private Color _fastLapOutlineColor;
+    [SerializeField]
+    private Color _bestLapMessageColor;
+    [SerializeField]
+    private Color _bestLapOutlineColor;
+    [SerializeField]
+    private Color _defaultMessageColor;
+    [SerializeField]
+    private Color _defaultMessageOutlineColor;
+    private static Vector3 _lMessagePos;
+    private static Vector3 _defaultStaticMessagePosition;
+    private static Color _lMessageColor;
+    private static Color _lOutlineColor;
+    private static Color _defaultStaticColor;
+    private static Color32 _defaultStaticOurtlineColor;
+    private static Color _staticSlowLapMessageColor;
+    private static Color _staticSlowLapOutlineColor;
+    private static Color _staticFastLapMessageColor;
+    private static Color _staticFastLapOutlineColor;
+    private static Color _staticBestLapMessageColor;
+    private static Color _staticBestLapOutlineColor;
+    private static Color[] _messageOutlineList;
     [HeaderAttribute("UI Settings")]
     [SerializeField]
     private int _defaultMessageFontSize = 80;
@@ -33,6 +70,11 @@ public partial class PlayerMessageScript : MonoBehaviour
 
     public partial class DisplayMessages
     {
+        public Color Color;
+        public Color32 OutlineColor;
+        public Color LapTimeColor;
+        public Color LapTimeDiffColor;
+        public Vector3 Position;
         public string Message;
         public string PlayerKill;
         public float MessageDisplayTime;
@@ -698,7 +740,7 @@ public partial class PlayerMessageScript : MonoBehaviour
         }
     }
 
-    public static void SendPlayerDeathMessage(int playerID, string playerDestroy, float displayTime)
+    public static void SendPlayerDeathMessage(int playerID, string playerDestroy, float displayTime = -1)
     {
         SendMessageToPlayer(playerID, "{0} has been eliminated", _defaultStaticColor, _staticBestLapOutlineColor, _defaultStaticMessagePosition, _defaultStaticFontSize, displayTime, playerDestroy, 3);
     }

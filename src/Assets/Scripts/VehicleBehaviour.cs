@@ -6,6 +6,16 @@ using UnityStandardAssets.ImageEffects;
 
 public partial class VehicleBehaviour : NetworkBehaviour
 {
+    private Vector3 _floorVec;
+    private Vector3 _forward;
+    private Vector3 _right;
+    private Vector3 _up;
+    private Vector3 _onlineRespawnPosition;
+    private Vector3 _overwriteRespawnPosition;
+    private Vector3[] _oldFloorVectors;
+    private Quaternion _overwriteRespawnRotation;
+    public Color ExhaustParticleColor;
+    public Color BoostExhaustParticleColor;
     private InputPackage _inputPak;
     private VehicleControl _vContr;
 
@@ -1992,7 +2002,7 @@ public partial class VehicleBehaviour : NetworkBehaviour
             transform.parent.GetComponent<PlayerObjectConfiguration>().Canvas.SetControlled(_isControlled, true);
             PlayerCanvas.SetInfo(playerData.PlayerName);
         }
-        if (GameManager.Instance.CurrentRaceType == GameManager.RaceType.DefaultThreeLaps)
+        if (GameManager.Instance.CurrentRaceType == GameManager.RaceType.Single)
         {
             if (GameSetupScript.Instance.OnlineMode)
             {

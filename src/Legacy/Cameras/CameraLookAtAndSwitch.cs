@@ -4,6 +4,8 @@ using UnityEngine;
 
 public partial class CameraLookAtAndSwitch : MonoBehaviour
 {
+    static List<Vector3> _positions;
+    Vector3 _playerPos;
     [SerializeField] int _playerID;
     bool switchToThis = false;
 

@@ -6,6 +6,8 @@ using Cinemachine;
 
 public partial class CameraFollow : MonoBehaviour
 {
+    private Vector3 _moveVelocity;
+    private Vector3 _playerToCameraVec;
 
 
     Rigidbody _carPhysics;

@@ -6,6 +6,8 @@ using Prototype.NetworkLobby;
 
 public class IndividualFriendPanel : MonoBehaviour
 {
+    public Color ReadyColor;
+    public Color DefaultColor;
 
     public Text Position;
     public Text DisplayName;

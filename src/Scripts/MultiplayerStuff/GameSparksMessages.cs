@@ -8,6 +8,15 @@ using GameSparks.RT;
 
 public partial class GameSparksMessages : MonoBehaviour
 {
+    private Vector3[] _playerPositionsClient;
+    private Quaternion[] _playerQuaternionClient;
+    private Vector3[] _playerTrackOffset;
+    private Vector3[] _appliedRelativeTrackOffsets;
+    private Vector3[] _uncontrolledPlayerOldestPosition;
+    private Vector3[] _uncontrolledPlayerLatestPosition;
+    private Quaternion[] _uncontrolledPlayerLatestRotation;
+    private Vector3[] _uncontrolledPlayerLatestSpeed;
+    private Quaternion QuaternionRealpool;
 
     public static GameSparksMessages Instance;
 
@@ -824,7 +833,7 @@ public partial class GameSparksMessages : MonoBehaviour
         if (NrofActivePlayers - (NrofPlayersLost+1) <= 1)
         {
             Debug.Log("[GameSparksMessages|On opponentDisconnected] Everybody else disconnected");
-            PlayerMessageScript.SendMessageToPlayer(_playerIndex, "You are being disconnected!", null, null, null, MessageType.Generic,0f,string.Empty, 3);
+            PlayerMessageScript.SendMessageToPlayer(_playerIndex, "You are being disconnected!", null, null, null, (int)MessageType.Generic,0f,string.Empty, 3);
             base.StartCoroutine(DisconectinXSeconds(4));
         }
 
@@ -833,7 +842,7 @@ public partial class GameSparksMessages : MonoBehaviour
         if (getPlayerIDfromPeerID(peerId) == _playerIndex)
         {
             Debug.Log("[GameSparksMessages|On opponentDisconnected] you are disconnected");
-            PlayerMessageScript.SendMessageToPlayer(_playerIndex, "You are being disconnected!" , null, null, null, MessageType.Generic,0f,string.Empty,3);
+            PlayerMessageScript.SendMessageToPlayer(_playerIndex, "You are being disconnected!" , null, null, null, (int)MessageType.Generic,0f,string.Empty,3);
             base.StartCoroutine(DisconectinXSeconds(4));
         }
         else
@@ -841,7 +850,7 @@ public partial class GameSparksMessages : MonoBehaviour
             if (GameSetupScript.Instance.IsThisAGameScene())
             {
                 string shortName = PlayerMessageScript.ShortName(GameManager.Instance.GetPlayerdata(getPlayerIDfromPeerID(peerId)).PlayerName);
-                PlayerMessageScript.SendMessageToPlayer(_playerIndex, "{0} was disconnected!", null, null, null, MessageType.Generic, 0, shortName, 3);
+                PlayerMessageScript.SendMessageToPlayer(_playerIndex, "{0} was disconnected!", null, null, null, (int)MessageType.Generic, 0, shortName, 3);
 
                 //if it's a 3 person game, we have an AI, otherwise kick the player
                 if (NrofActivePlayers == 3 && getPlayerIDfromPeerID(peerId) == 0 && _playerIndex == 1)
@@ -1477,7 +1486,7 @@ public partial class GameSparksMessages : MonoBehaviour
             string strOfTotalRacetime = "DNF";
             if (RaceTime > 0)
             {
-                strOfTotalRacetime = PlayerMessageScript.ConvertTimeString(RaceTime / 1000f, allwaysIncludeMinutes: true);
+                strOfTotalRacetime = PlayerMessageScript.ConvertTimeString(RaceTime / 1000f, onlyseconds: false);
             }
 
             GameManager.Instance.SetPlayerFinishData(PlayerIndex, NrDeaths, NrPickUps, Boosts, Traps, strOfTotalRacetime, FastestLap);
@@ -1802,7 +1811,7 @@ public partial class GameSparksMessages : MonoBehaviour
 
     private IEnumerator ConnectionTimedOUt()
     {
-        PlayerMessageScript.SendMessageToPlayer(_playerIndex, "Lost connection", null, null, null, MessageType.Generic);
+        PlayerMessageScript.SendMessageToPlayer(_playerIndex, "Lost connection", null, null, null, (int)MessageType.Generic);
 
         yield return new WaitForSeconds(3f);
         LoadingScreenManager.LoadMenuScene();

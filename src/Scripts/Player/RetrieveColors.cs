@@ -2,6 +2,18 @@ using UnityEngine;
 
 public partial class RetrieveColors : MonoBehaviour
 {
+    [SerializeField]
+    private Color Ship_Primary;
+    [SerializeField]
+    private Color Ship_Secondary;
+    [SerializeField]
+    private Color Ship_Decal;
+    [SerializeField]
+    private Color Part_Primary;
+    [SerializeField]
+    private Color Part_Secondary;
+    [SerializeField]
+    private Color Part_Decal;
     // Ship holds all info about the materials, colors etc.
     [SerializeField]
     private GameObject Ship;

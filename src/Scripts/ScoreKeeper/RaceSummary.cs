@@ -162,7 +162,7 @@ public class RaceSummary : MonoBehaviour
             {
                 _nextPanel.GetComponent<Button>().Select();
             }
-            else if (_currentGameType == GameManager.GameType.Split ||
+            else if (_currentGameType == GameManager.GameType.SplitScreenMultiplayer ||
                      _currentGameType == GameManager.GameType.SplitScreenMultiplayer)
             {
                 EventSystem.current.SetSelectedGameObject(null);

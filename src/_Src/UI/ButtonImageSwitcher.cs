@@ -4,6 +4,7 @@ using UnityEngine.UI;
 
 public partial class ButtonImageSwitcher : MonoBehaviour
 {
+    private Vector3 _buttonTextPos;
     [Header("Image")]
     [SerializeField] private Image _targetImage;
     [SerializeField] private TMP_Text _buttonText;

@@ -6,7 +6,7 @@ public class Killzone : MonoBehaviour
     {
         if (collider.gameObject.CompareTag("Player"))
         {
-            collider.gameObject.GetComponent<PlayerCollision>().KillPlayer(guaranteedDeath: false);
+            collider.gameObject.GetComponent<PlayerCollision>().KillPlayer(onlinePermaKill: false);
         }
     }
 }

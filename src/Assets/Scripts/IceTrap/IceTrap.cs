@@ -2,6 +2,9 @@ using UnityEngine;
 
 public class TrapIcile : AbstractTrap
 {
+    public Vector3 Gravity;
+    public Vector3 StartPosition;
+    public Quaternion StartRotation;
     private Rigidbody _rigBod;
     private GameObject ThisObject;
     private Transform ThisTransform;

@@ -2,6 +2,8 @@ using UnityEngine;
 
 public partial class TurbineRotation : MonoBehaviour
 {
+    public Vector3 FloorNormal;
+    public Vector3 PidTuning;
     // Decides the flip of the back turbines, +1 focre right. -1 force left
     [SerializeField]
     public float Perc;

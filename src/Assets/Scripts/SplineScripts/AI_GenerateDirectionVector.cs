@@ -2,6 +2,7 @@ using UnityEngine;
 using System.Collections.Generic;
 
 public partial class AI_GenerateDirectionVector : MonoBehaviour {
+    private Vector3 _directionVector;
 
     [SerializeField]
     private float _maxDistance = 3f;

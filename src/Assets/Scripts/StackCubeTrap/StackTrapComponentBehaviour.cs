@@ -2,6 +2,9 @@ using UnityEngine;
 
 public partial class StackTrapComponentBehaviour : MonoBehaviour
 {
+    public Vector3 Gravity;
+    public Vector3 StartPosition;
+    public Quaternion StartRotation;
     [SerializeField]
     private float _mass;
     private Rigidbody _rigBod;

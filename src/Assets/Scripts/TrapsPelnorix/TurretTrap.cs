@@ -2,6 +2,7 @@ using UnityEngine;
 
 public class TurretTrap : AbstractTrap
 {
+    private Quaternion _disabledRotation;
     [SerializeField]
     private int RotationSpeed;
 

@@ -2,6 +2,8 @@ using UnityEngine;
 
 public partial class TurretBehaviour : MonoBehaviour
 {
+    private Vector3 _closestTargetDirection;
+    private Quaternion _disabledRotation;
     public int RotationSpeed;
     public GameObject TurretHead;
     public GameObject TurretBullet;

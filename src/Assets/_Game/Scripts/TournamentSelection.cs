@@ -7,6 +7,14 @@ using UnityEngine.UI;
 
 public partial class TournamentSelection : MonoBehaviour
 {
+    [SerializeField]
+    private Color _lockedTournamentColor;
+    [SerializeField]
+    private Color _nonLockedTournamentColor;
+    [SerializeField]
+    private Color _nonLockedHighlightColor;
+    [SerializeField]
+    private Color _nonLockedPressedColor;
     public static TournamentSelection Instance;
 
     [SerializeField]

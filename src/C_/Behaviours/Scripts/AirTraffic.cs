@@ -3,6 +3,7 @@ using UnityEngine;
 
 public partial class AirTraffic : MonoBehaviour
 {
+    [SerializeField] private Vector3 offsetRange;
     #region Public Constructors
 
     public AirTraffic()
@@ -111,6 +112,7 @@ public partial class AirTraffic : MonoBehaviour
 
 public partial class AirTrafficVehicle
 {
+    public Vector3 _offset;
     #region Public Fields
 
     public GameObject _vehicle;

@@ -8,6 +8,16 @@ using TMPro;
 public partial class ItemManager : MonoBehaviour
 {
     [SerializeField]
+    private Color _buttonColor;
+    [SerializeField]
+    private Color _buttonHighlightColor;
+    [SerializeField]
+    private Color _selectedButtonColor;
+    [SerializeField]
+    private Color _selectedButtonHighlightColor;
+    [SerializeField]
+    private Color _itemSelectionColor;
+    [SerializeField]
     [Header("Values")]
     private float _maxStatValue = 6f;
 

@@ -3,6 +3,7 @@ using UnityEngine.UI;
 
 public partial class PowerUIDot : MonoBehaviour
 {
+    private Vector3 _scale;
     private bool _isActive;
     private Image _image;
 

@@ -5,6 +5,8 @@ using UnityEngine.UI;
 
 public partial class TournamentInfo : MonoBehaviour
 {
+    [SerializeField]
+    private Color _inactiveStageColor;
     public GameObject RaceImagesParent;
     [SerializeField]
     private Image[] _raceImages;

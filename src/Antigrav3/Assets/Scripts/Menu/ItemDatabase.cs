@@ -169,7 +169,7 @@ public class ItemDatabase : MonoBehaviour {
             AntigravSecondaryColorItem sItem = new AntigravSecondaryColorItem();
             AntigravDecalColorItem dItem = new AntigravDecalColorItem();
 
-            sItem.ItemGroup = (int)AntigravItemType.SecondaryColor;
+            sItem.ItemGroup = (int)AntigravItemType.SecColor;
             sItem.ItemNr = item.ItemNr;
             sItem.ItemName = item.ItemName;
             sItem.ItemDescription = item.ItemDescription;

@@ -8,6 +8,10 @@ using System;
 public partial class PlayerPanelsPrefab : MonoBehaviour
 {
     [SerializeField]
+    private Color _selectableNormalColor;
+    [SerializeField]
+    private Color _nonSelectableNormalColor;
+    [SerializeField]
     [Header("Buttons")]
     private GameObject _increaseButton;
     [SerializeField]

@@ -7,6 +7,10 @@ using System.Collections.Generic;
 
 public partial class TutorialSubPanel : MonoBehaviour
 {
+    [SerializeField]
+    private Color _activeColor;
+    [SerializeField]
+    private Color _inactiveColor;
     [SerializeField] private GameObject[] TutorialPanels;
     [SerializeField] private Image[] _dots;
     private IList<Player> _players;

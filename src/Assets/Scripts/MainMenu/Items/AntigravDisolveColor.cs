@@ -3,6 +3,7 @@ using UnityEngine;
 [System.Serializable]
 public class AntigravDisolveColorItem : AntigravItem
 {
+    public Color DisolveColor;
 
     public AntigravDisolveColorItem()
     {

@@ -3,6 +3,7 @@ using UnityEngine;
 [System.Serializable]
 public class AntigravSecondaryColorItem : AntigravItem
 {
+    public Color SecondaryColor;
     public float ColorMultiplier;
 
     public AntigravSecondaryColorItem()

@@ -2,6 +2,7 @@ using UnityEngine;
 using UnityEngine.Playables;
 public partial class GateControl : MonoBehaviour
 {
+    private Vector3 _basePosition;
     [SerializeField]
     private PlayableDirector GateTimeLine = default;
     [SerializeField]

@@ -2,6 +2,7 @@ using UnityEngine;
 
 public partial class LaserSettings : MonoBehaviour
 {
+    private Vector3 _scale;
     [SerializeField]
     private GameObject _targetObject;
 

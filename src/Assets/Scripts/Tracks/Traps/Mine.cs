@@ -2,6 +2,7 @@ using UnityEngine;
 
 public partial class Mine : MonoBehaviour
 {
+    private Vector3 _hiddenPositionMine;
     [SerializeField]
     private float _forceStrength = 150.0f;
     private float ColliderSize;

@@ -2,6 +2,7 @@ using UnityEngine;
 
 [RequireComponent (typeof(Rigidbody))]
 public partial class BreakGravity : MonoBehaviour {
+    public Vector3 GravityDirection;
 
     // Use this for initialization
     void Start ()

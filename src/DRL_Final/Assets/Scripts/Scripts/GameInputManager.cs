@@ -75,12 +75,12 @@ public class GameInputManager : MonoBehaviour{
 
         if (disconnect){
             PlayerMessageScript.DisplayMessages disconnectMessage;
-            disconnectMessage = PlayerMessageScript.SendMessageToPlayer(pnr, "Controller disconnected!", null, null, null, 0, 0, string.Empty, StringCase.AsOverriden, false, 
+            disconnectMessage = PlayerMessageScript.SendMessageToPlayer(pnr, "Controller disconnected!", null, null, null, 0, 0, string.Empty, (int)StringCase.AsOverriden, false, 
                 string.Empty, null, string.Empty, null, false);
             _disconnectMessages[pnr] = disconnectMessage;
         }
         else{
-            PlayerMessageScript.SendMessageToPlayer(pnr, "Controller reconnected!", null, null, null, 0, 1, string.Empty, StringCase.AsOverriden, false, 
+            PlayerMessageScript.SendMessageToPlayer(pnr, "Controller reconnected!", null, null, null, 0, 1, string.Empty, (int)StringCase.AsOverriden, false, 
                 string.Empty, null, string.Empty, null, false);
             if (_disconnectMessages[pnr] != null){
                 PlayerMessageScript.RemoveMessageFromQueue(_disconnectMessages[pnr]);

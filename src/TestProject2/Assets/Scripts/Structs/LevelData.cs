@@ -52,6 +52,7 @@ public class LevelData
 [System.Serializable]
 public class CheckPointsData
 {
+    public Vector2 Offset;
     [Range(0, 1)]
     public float Positions;
     public GameObject Prefabs;

@@ -3,6 +3,7 @@ using UnityEngine;
 [System.Serializable]
 public class AntigravPrimaryColorItem : AntigravItem
 {
+    public Color PrimaryColor;
     public float ColorMultiplier;
 
     public AntigravPrimaryColorItem()

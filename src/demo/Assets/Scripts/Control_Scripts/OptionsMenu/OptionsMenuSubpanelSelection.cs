@@ -2,6 +2,14 @@ using UnityEngine;
 using UnityEngine.UI;
 
 public partial class OptionsMenuSubpanelSelection : MonoBehaviour {
+    [SerializeField]
+    private Color _buttonColor;
+    [SerializeField]
+    private Color _buttonHighlightColor;
+    [SerializeField]
+    private Color _selectedButtonColor;
+    [SerializeField]
+    private Color _selectedButtonHighlightColor;
 
     [Header("Buttons")]
     [SerializeField]

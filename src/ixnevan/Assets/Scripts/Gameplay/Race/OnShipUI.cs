@@ -8,6 +8,15 @@ using UnityEngine.Playables;
 
 public partial class OnShipUI : MonoBehaviour
 {
+    private Vector3 _distance;
+    private Vector3 _scale;
+    private Color _iconColor;
+    private Color _iconColorStart;
+    private Color _redColor;
+    private Color alphamodifier;
+    [SerializeField] private Color32 _defaultColor;
+    [SerializeField] private Color32 _lastColor;
+    [SerializeField] private Color32 _WarningColor;
     private VehicleBehaviour _vB;
     private GameObject _ship;
 

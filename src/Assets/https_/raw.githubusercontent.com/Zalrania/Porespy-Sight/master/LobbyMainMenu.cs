@@ -13,6 +13,14 @@ namespace Prototype.NetworkLobby
 {
     public partial class LobbyMainMenu : MonoBehaviour
     {
+        [SerializeField]
+        private Color _buttonColor;
+        [SerializeField]
+        private Color _buttonHighlightColor;
+        [SerializeField]
+        private Color _selectedButtonColor;
+        [SerializeField]
+        private Color _selectedButtonHighlightColor;
         public struct FriendsInfo
         {
             public string PlayerName;

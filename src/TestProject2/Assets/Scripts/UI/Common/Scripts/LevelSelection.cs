@@ -9,6 +9,22 @@ using I2.Loc;
 public partial class LevelSelection : MonoBehaviour
 { 
     [SerializeField]
+    private Color _buttonColor;
+    [SerializeField]
+    private Color _buttonHighlightColor;
+    [SerializeField]
+    private Color _selectedButtonColor;
+    [SerializeField]
+    private Color _selectedButtonHighlightColor;
+    [SerializeField]
+    private Color _lockedLevelColor;
+    [SerializeField]
+    private Color _nonLockedLevelColor;
+    [SerializeField]
+    private Color _nonLockedHighlightColor;
+    [SerializeField]
+    private Color _nonLockedPressedColor;
+    [SerializeField]
     private GameConfigurationOptions _gameConfigurationOptions;
     [SerializeField]
     private Image _levelImage;

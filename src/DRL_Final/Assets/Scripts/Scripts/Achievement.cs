@@ -1,0 +1,23 @@
+public enum Achievement
+{
+    FirstRaceFinished,
+    Reach1KVelocity,
+    WonOnline,
+    TriggeredTrap,
+    WonRaceHalfSecondAhead,
+    LappedSomebody,
+    SpeedStayedAbove400,
+    DidNotDie,
+    DidNotTakeDamage,
+    Desert3Jump,
+    PlayedQuickraceXTimes,
+    PlayedDeathMatchXTimes,
+    PlayedCountdownXTimes,
+    PlayedAllLevels,
+    BuyFirstItem,
+    BuyAllItems,
+    BuySecondShip,
+    BuyThirdShip,
+    FinishFirstCampaign,
+    FinishLastCampaign
+}

@@ -1,0 +1,7 @@
+public enum AchievementPlatform
+{
+    NONE,
+    STEAM,
+    XBOX,
+    PS
+}

@@ -1,0 +1,5 @@
+public enum PlayerControls
+{
+    ANTIGRAV_RACER_CONTROL,
+    MOTORCYLE_CONTROL
+}

@@ -1,0 +1,9 @@
+public enum CameraMode
+{
+    NORMAL,
+    BUMPER,
+    FAR,
+    HOOD,
+    FRONT,
+    STAY
+}

@@ -1,0 +1,5 @@
+public enum AntigravGroupItemType
+{
+    Configuration,
+    Appearence
+}

@@ -1,0 +1,8 @@
+public enum SelectedPart
+{
+    None,
+    Ship,
+    Wing,
+    Trans,
+    Plating
+}

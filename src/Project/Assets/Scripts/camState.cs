@@ -1,0 +1,9 @@
+public enum camState
+{
+    MenuRotating,
+    ZoomInPlatingPositioning,
+    ZoomInTransPosistioning,
+    ZoomInWingPositioning,
+    ZoomOutCustomizationPositioning,
+    ZoomOutOnlinePositioning
+}

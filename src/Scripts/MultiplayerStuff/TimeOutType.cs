@@ -1,0 +1,8 @@
+public enum TimeOutType
+{
+    MatchFinding,
+    LevelLoading,
+    GettingLevelInfo,
+    LevelStarting,
+    Finishing
+}

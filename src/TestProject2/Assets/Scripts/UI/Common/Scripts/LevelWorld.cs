@@ -1,0 +1,9 @@
+public enum LevelWorld
+{
+    Urban,
+    Desert,
+    Arctic,
+    Space,
+    Island,
+    Training
+}
