@@ -1,4 +1,5 @@
-// The host's part of Unity for the first scenes: the splash scene's objects with the fields the scene gives them, and the
+// The host's part of Unity for the first scenes: the splash scene's objects (the splash screen and the persistent game
+// set-up and online manager) with the fields the scene gives them, and the
 // loading scene's LoadingScreenManager when the game loads that scene. Scenes' other contents are not written.
 using System.IO;
 using I2.Loc;
@@ -31,6 +32,7 @@ public static class Scenes
         var setup = new GameObject("GameSetup").AddComponent<GameSetupScript>();
         setup.MenuScenes = new[] { Field(Splash), Field(Menu), Field(Loading) };
         Host.SetField(setup, "loadingsceneIndexInList", 2);
+        new GameObject("GamesparksManager").AddComponent<GamesparksManager>();
 
         var splash = new GameObject("SplashScreen").AddComponent<SplashScreen>();
         splash.StartText = Label<TextMeshProUGUI>("StartText");

@@ -423,6 +423,7 @@ public partial class PostProcessingVolume : MonoBehaviour
             {
                 _postProcessBehaviours[i].profile.bloom.settings = _normalBloomSettings;
                 _postProcessBehaviours[i].profile.colorGrading.settings = _normalColorGradingSettings;
+                _postProcessBehaviours[i].profile.vignette.settings = _normalVignetteSettings;
                 _isChanged[i] = false;
             }
         }

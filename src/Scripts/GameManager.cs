@@ -1255,6 +1255,7 @@ public class GameManager : MonoBehaviour
             // Enable the cameras
             for (int i = 0; i < cameras.Length; i++)
             {
+                if (cameras[i] != null) // bots have no camera (as IntroCinematics skips them)
                 cameras[i].GetComponent<CameraFollow>().EnableCamera();
             }
         }

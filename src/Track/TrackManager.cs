@@ -287,6 +287,8 @@ public partial class TrackManager : MonoBehaviour
         Debug.Log("ThreadStarted");
         while (!EndThread)
         {
+            if (_trackThread != Thread.CurrentThread)
+                return; // replaced by Update's failsafe: this thread ends here, as Thread.Abort (unsupported on .NET) ended it
             if (_startTracking && !TreadFinished)
             {
                 lock (ThreadLock)
@@ -360,7 +362,6 @@ public partial class TrackManager : MonoBehaviour
                 _threadFailSafeCounter += Time.deltaTime;
                 if (_threadFailSafeCounter > 3)
                 {
-                    _trackThread.Abort();
                     _trackThread = new Thread(PlayerUpdate);
                     _trackThread.IsBackground = true;
                     _trackThread.Start();
@@ -372,7 +373,7 @@ public partial class TrackManager : MonoBehaviour
             else if (ThreadEnded)
             {
                 Debug.Log("Thread has been ended");
-                _trackThread.Abort();
+                _trackThread.Join();
             }
             lock (ThreadLock)
             {
@@ -688,11 +689,11 @@ public partial class TrackManager : MonoBehaviour
                     _hasPlayerFinished[_playerOrder[0]] = true;
                     if (GameManager.Instance.IsControlledPlayer(_playerOrder[0]))
                     {
-                        _playerShips[_playerOrder[0]].GetComponent<VehicleBehaviour>().Finish(_playerOrder[0] + 1, false);
+                        _playerShips[_playerOrder[0]].GetComponent<VehicleBehaviour>().Finish(1, false);
                     }
                     else
                     {
-                        _playerShips[_playerOrder[0]].GetComponent<VehicleBehaviour>().Finish(_playerOrder[0] + 1, true);
+                        _playerShips[_playerOrder[0]].GetComponent<VehicleBehaviour>().Finish(1, true);
                     }
 
                 }
@@ -750,11 +751,11 @@ public partial class TrackManager : MonoBehaviour
             Debug.LogError("First Player ID : " + _playerOrder[0]);
             if (GameManager.Instance.IsControlledPlayer(_playerOrder[0]))
             {
-                _playerShips[_playerOrder[0]].GetComponent<VehicleBehaviour>().Finish(_playerOrder[0] + 1, false);
+                _playerShips[_playerOrder[0]].GetComponent<VehicleBehaviour>().Finish(1, false);
             }
             else
             {
-                _playerShips[_playerOrder[0]].GetComponent<VehicleBehaviour>().Finish(_playerOrder[0] + 1, true);
+                _playerShips[_playerOrder[0]].GetComponent<VehicleBehaviour>().Finish(1, true);
             }
             GameManager.Instance.Finished(_playerOrder[0]);
         }
@@ -840,7 +841,7 @@ public partial class TrackManager : MonoBehaviour
             return;
         }
 
-        GameManager.Instance.GetPlayerdata(playerID).Distance = (GetLaps(playerID) + GetDistanceFromPercentageFromStartLine(playerID)) * GetTotalTrackLength();
+        GameManager.Instance.GetPlayerdata(playerID).Distance = GetDistanceFromPercentageFromStartLine(playerID) * GetTotalTrackLength(); // laps are in it already
         //check if player is at End
         if (GameManager.Instance.OriginalCountDown - (GameManager.Instance.RaceTime - _TotalCheckpointTime[playerID]) < 0)
         {
@@ -2227,7 +2228,7 @@ public partial class TrackManager : MonoBehaviour
 
     public void CheckCloseCallAchievement()
     {
-        if (GameManager.Instance.IsControlledPlayer(_finishList[0]))
+        if (_finishList.Length > 1 && GameManager.Instance.IsControlledPlayer(_finishList[0])) // a race alone has no runner-up
         {
             GameManager.PlayerData player = GameManager.Instance.GetPlayerdata(_finishList[0]);
             GameManager.PlayerData secondPlayer = GameManager.Instance.GetPlayerdata(_finishList[1]);

@@ -11,6 +11,7 @@ namespace I2.Loc
         public string mTerm = string.Empty;
         public string TermSuffix;
         public bool AlwaysForceLocalize;
+        private string m_LastLocalizedLanguage;
 
         public string Term
         {
@@ -35,6 +36,12 @@ namespace I2.Loc
             {
                 return;
             }
+            // as I2: OnEnable does not localize again what was already shown in the current language
+            if (!Force && !AlwaysForceLocalize && m_LastLocalizedLanguage == LocalizationManager.CurrentLanguage)
+            {
+                return;
+            }
+            m_LastLocalizedLanguage = LocalizationManager.CurrentLanguage;
             if (string.IsNullOrEmpty(mTerm))
             {
                 return;

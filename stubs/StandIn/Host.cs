@@ -21,6 +21,7 @@ namespace StandIn
         public static bool QuitRequested { get; set; }
         public static readonly List<string> OpenedUrls = new List<string>();
         public static readonly List<string> Logs = new List<string>();
+        // exceptions the game threw in messages, coroutines and handlers (logged, and the loop goes on, as in Unity)
         public static readonly List<string> Errors = new List<string>();
 
         // a fresh world: every object gone without messages; time, scenes, build list, prefs (read back from the file), folders, logs reset

@@ -60,6 +60,7 @@ namespace UnityEngine
             else components.Add(c);
             if (c is MonoBehaviour mb)
             {
+                World.InitSerializedFields(mb);
                 World.Behaviours.Add(mb);
                 if (activeInHierarchy) World.Wake(mb);
             }

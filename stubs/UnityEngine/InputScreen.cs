@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Input, KeyCode, Screen, Resolution and Cursor (Unity engine): input is a state the host sets; the screen is a plain value.
+// Stand-in for UnityEngine.Input, KeyCode, Screen, Resolution and Cursor (Unity engine): input is a state the host sets; the screen keeps the resolution last set (in Unity's own prefs).
 // Host setters (not Unity's): Input.SetKey(KeyCode, bool down), Input.SetButton(string, bool down). A key or button set down is
 // "Down" (GetKeyDown/GetButtonDown) in the frame it was set in and in the next frame (the one the loop runs after a host call).
 using System.Collections.Generic;
@@ -85,11 +85,12 @@ namespace UnityEngine
         }
     }
 
+    // As Unity's standalone player, the resolution and full-screen mode last set are kept in its own prefs ("Screenmanager ...")
+    // and a start (a new world) begins with them (1920 x 1080 full screen the first time).
     public static class Screen
     {
         static int m_Width, m_Height;
-
-        public static bool fullScreen;
+        static bool m_FullScreen, m_Loaded;
 
         static Screen()
         {
@@ -99,17 +100,37 @@ namespace UnityEngine
 
         static void Reset()
         {
-            m_Width = 1920;
-            m_Height = 1080;
-            fullScreen = true;
+            m_Loaded = false;
         }
 
-        public static int width { get { return m_Width; } }
-        public static int height { get { return m_Height; } }
+        static void Load()
+        {
+            if (m_Loaded) return;
+            m_Loaded = true;
+            m_Width = PlayerPrefs.GetInt("Screenmanager Resolution Width", 1920);
+            m_Height = PlayerPrefs.GetInt("Screenmanager Resolution Height", 1080);
+            m_FullScreen = PlayerPrefs.GetInt("Screenmanager Is Fullscreen mode", 1) == 1;
+        }
+
+        static void Store()
+        {
+            PlayerPrefs.SetInt("Screenmanager Resolution Width", m_Width);
+            PlayerPrefs.SetInt("Screenmanager Resolution Height", m_Height);
+            PlayerPrefs.SetInt("Screenmanager Is Fullscreen mode", m_FullScreen ? 1 : 0);
+        }
+
+        public static bool fullScreen
+        {
+            get { Load(); return m_FullScreen; }
+            set { Load(); m_FullScreen = value; Store(); }
+        }
+
+        public static int width { get { Load(); return m_Width; } }
+        public static int height { get { Load(); return m_Height; } }
 
         public static Resolution currentResolution
         {
-            get { return new Resolution { width = m_Width, height = m_Height, refreshRate = 60 }; }
+            get { Load(); return new Resolution { width = m_Width, height = m_Height, refreshRate = 60 }; }
         }
 
         public static Resolution[] resolutions
@@ -127,9 +148,11 @@ namespace UnityEngine
 
         public static void SetResolution(int width, int height, bool fullscreen, int preferredRefreshRate)
         {
+            m_Loaded = true;
             m_Width = width;
             m_Height = height;
-            fullScreen = fullscreen;
+            m_FullScreen = fullscreen;
+            Store();
         }
     }
 

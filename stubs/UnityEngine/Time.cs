@@ -42,8 +42,11 @@ namespace UnityEngine
         static void Write(string kind, object message)
         {
             string line = kind + ": " + (message?.ToString() ?? "Null");
-            StandIn.Host.Logs.Add(line);
-            if (kind == "Error" || kind == "Exception") StandIn.Host.Errors.Add(line);
+            lock (StandIn.Host.Logs) // Unity's Debug.Log may be called from any thread (the game's track thread logs)
+            {
+                StandIn.Host.Logs.Add(line);
+                if (kind == "Exception") StandIn.Host.Errors.Add(line);
+            }
             if (Environment.GetEnvironmentVariable("ANTIGRAV_LOG") == "1") Console.WriteLine(line);
         }
     }

@@ -379,6 +379,20 @@ namespace UnityEngine
                         f.SetValue(to, CopyValue(f.GetValue(from), map));
         }
 
+        // as Unity's serializer leaves a new component: serialized strings "", arrays and lists empty, [Serializable] classes made
+        internal static void InitSerializedFields(MonoBehaviour mb)
+        {
+            for (Type t = mb.GetType(); t.Assembly != standIns; t = t.BaseType)
+                foreach (FieldInfo f in t.GetFields(AnyInstance))
+                {
+                    if (!IsSerialized(f) || f.GetValue(mb) != null || typeof(Object).IsAssignableFrom(f.FieldType)) continue;
+                    Type ft = f.FieldType;
+                    if (ft == typeof(string)) f.SetValue(mb, string.Empty);
+                    else if (ft.IsArray) f.SetValue(mb, Array.CreateInstance(ft.GetElementType(), 0));
+                    else if (ft.IsClass && ft.GetConstructor(Type.EmptyTypes) != null) f.SetValue(mb, Activator.CreateInstance(ft));
+                }
+        }
+
         internal static bool IsSerialized(FieldInfo f)
         {
             return (f.IsPublic || f.IsDefined(typeof(SerializeField))) && !f.IsInitOnly && !f.IsLiteral && !f.IsStatic

@@ -314,6 +314,7 @@ public partial class GameSetupScript : MonoBehaviour {
     // Use this for initialization
     void Start ()
     {
+        StartCoroutine(SaveManager.SetAndLoadUser());
         string preLang = PlayerPrefs.GetString("I2 Language");
 
         if (LocalizationManager.HasLanguage(preLang))

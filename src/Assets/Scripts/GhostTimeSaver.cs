@@ -37,7 +37,7 @@ public class GhostTimeSaver : MonoBehaviour{
                 }
             }
         }
-        if ((GameManager.Instance.GameOver)||(ObjectManager.Instance.RaceTrackManager.GetLaps(0) > (NrofLaps))) {
+        if (_isKeepingTime && ((GameManager.Instance.GameOver)||(ObjectManager.Instance.RaceTrackManager.GetLaps(0) > (NrofLaps)))) {
             if (!_HasWritenAway) {
                 NrofLaps++;
                 GhostTimePoint ghostTimePoint = new GhostTimePoint();

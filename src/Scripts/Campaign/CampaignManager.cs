@@ -222,7 +222,7 @@ public class CampaignManager : MonoBehaviour {
     {
         CampaignContestant playerC = ContestantLeaderboardInfo.Find(x => x.Name == Player.Name);
         DisplayInfo = true;
-        if(_currentCup.CupNr == 1)
+        if(_currentCup.CupNr == 0)
         {
             AchievementManager.UnlockAchievement(Achievement.FinishFirstCampaign);
         }

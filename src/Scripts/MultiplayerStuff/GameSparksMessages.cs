@@ -1823,7 +1823,7 @@ public partial class GameSparksMessages : MonoBehaviour
         {
             ConnectionCheckTimoutTimer -= Time.deltaTime;
             if (ConnectionCheckTimoutTimer < 0)
-            { ConnectionTimedOUt(); }
+            { base.StartCoroutine(ConnectionTimedOUt()); }
 
             yield return null;
         }

@@ -298,6 +298,12 @@ public class GameInputManager : MonoBehaviour{
 
     public static void TriggerInputChangedEvent()
     {
+        //a keyboard layout chosen in the options reaches the keyboard maps (UpdateControllers raises InputChanged)
+        GameInputManager manager = FindObjectOfType<GameInputManager>();
+        if (manager != null){
+            manager._currentKeyb = (KeyboardLayouts) PlayerPrefs.GetInt("KeyboardLayout");
+            manager.UpdateControllers();
+            return;}
         if (InputChanged != null){
             InputChanged();}
     }

@@ -404,7 +404,7 @@ public partial class OnShipUI : MonoBehaviour
 
         alphamodifier.a = 1 - distanceBehindMagnitude / maxDistance;
 
-        _playerBehindArrow.GetComponentInChildren<Image>().color = alphamodifier;
+        _playerBehindArrow.GetComponentInChildren<Image>(true).color = alphamodifier;
 
         _distance = Vector3.ProjectOnPlane(_distance, _thisCamera.transform.forward);
 
