@@ -98,7 +98,7 @@ public class CollisionCameraHudTests : WorldTest, System.IDisposable
         RaceLevel.Frames(1);
         Assert.True(collision.ZKill);
         RaceLevel.Run(1.5f);
-        Assert.True(collision.Alive, ship.transform.position + " deaths " + GameManager.Instance.GetPlayerdata(0).Deaths + " " + string.Join("|", Host.Errors));
+        Assert.True(collision.Alive);
         Assert.InRange(ship.transform.position.z, -1f, 1f);
         Assert.Equal(2, GameManager.Instance.GetPlayerdata(0).Deaths);
         RaceLevel.NoExceptions();
