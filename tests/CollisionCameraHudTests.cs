@@ -1,8 +1,11 @@
-// Jobs: collisions, damage, death and respawn (PlayerCollision, Killzone, OverwriteRespawnPosition, GameManager.RespawnPlayer); the chase camera and the HUD (CameraFollow, OnShipUI, HealthOverlay).
+// Jobs: collisions, damage, death and respawn (PlayerCollision, Killzone, OverwriteRespawnPosition, GameManager.RespawnPlayer); the chase camera and the HUD (CameraFollow, OnShipUI, HealthOverlay, the smaller HUD/camera/tutorial helpers).
+using System.Linq;
 using Rewired;
 using StandIn;
 using TMPro;
 using UnityEngine;
+using UnityEngine.UI;
+using UnityEngine.Video;
 using Xunit;
 
 public class CollisionCameraHudTests : WorldTest, System.IDisposable
@@ -145,6 +148,91 @@ public class CollisionCameraHudTests : WorldTest, System.IDisposable
         Assert.True(Vector3.Dot(toCamera, ship.transform.forward) > 2f, "camera at " + toCamera);
         Assert.True(Vector3.Dot(camera.transform.forward, ship.transform.forward) < 0f);
         Assert.Equal(0f, ui.GetComponent<CanvasGroup>().alpha);
+        RaceLevel.NoExceptions("GameManager.StartSequence");
+    }
+    [Fact]
+    public void HudHelpersRunInTheRace()
+    {
+        RaceLevel.Start(humans: 1, bots: 1);
+        var ship = RaceLevel.Ship(0);
+        var top = ObjectManager.Instance.AllPlayerCameras[0].GetComponent<Camera>();
+        var canvas = ObjectManager.Instance.AllPlayers[0].GetComponent<PlayerObjectConfiguration>().Canvas.transform;
+        GameObject Go(string name, params System.Type[] types) { var go = new GameObject(name, types); go.transform.SetParent(canvas, false); return go; }
+        Camera uiCam = null; Transform lookAt = null; RectTransform bar = null; Text tag = null; CanvasGroup[] raceUi = null;
+        Image blink = null, fade = null; Sprite[] glyphs = null; TutorialTriggerScript trigger = null; GameObject panel = null, hint = null;
+        TutorialSubPanel pager = null; GameObject[] pages = null; VideoPlayer video = null;
+        GameSetupScript.Instance.EnableTutorial = true;
+        Host.Build(() =>
+        {
+            uiCam = new GameObject("OverlayCamera", typeof(Camera)).GetComponent<Camera>();
+            Host.SetField(uiCam.gameObject.AddComponent<AdaptToMainCamera>(), "_topCamera", top);
+            lookAt = new GameObject("LookAt").transform;
+            lookAt.position = ship.transform.position + new Vector3(0f, 10f, 30f);
+            Host.SetField(lookAt.gameObject.AddComponent<CameraLookAtThis>(), "LookAtTarget", ship);
+            var bars = Go("TopBar", typeof(Image));
+            Host.SetField(bars.AddComponent<CinematicBarsScaling>(), "isTop", true);
+            bar = (RectTransform)bars.transform;
+            var tagGo = new GameObject("NameTag", typeof(Text), typeof(CanvasGroup));
+            tagGo.transform.SetParent(Host.GetField<GameObject>(ObjectManager.Instance.AllPlayers[0].GetComponent<PlayerObjectConfiguration>(), "_opponentTag").transform, false);
+            Host.SetField(tagGo.AddComponent<NameTagTracking>(), "_trackedPLayerID", 1);
+            tag = tagGo.GetComponent<Text>();
+            raceUi = new[] { Go("Time", typeof(CanvasGroup)), Go("Laps", typeof(CanvasGroup)), Go("TimeLine", typeof(CanvasGroup)) }.Select(g => g.GetComponent<CanvasGroup>()).ToArray();
+            foreach (var g in raceUi) g.alpha = 0f;
+            var disable = canvas.gameObject.AddComponent<DisableRaceUI>();
+            Host.SetField(disable, "_time", raceUi[0]); Host.SetField(disable, "_laps", raceUi[1]); Host.SetField(disable, "_timeLine", raceUi[2]);
+            Host.SetField(Go("MissileWarning", typeof(Image)).AddComponent<MissileWarning>(), "playerNumber", 1);
+            blink = Go("Glyph", typeof(Image)).GetComponent<Image>();
+            var blinker = blink.gameObject.AddComponent<BlinkImage>();
+            string[] glyphFields = { "_baseImageKeyboardAzerty", "_baseImageKeyboardQwerty", "_baseImageXbox", "_baseImagePS", "_alternateSpriteKeyboardAzerty", "_alternateSpriteKeyboardQwerty", "_alternateSpriteXbox", "_alternateSpritePS" };
+            glyphs = glyphFields.Select(f => { var sp = new Sprite(); Host.SetField(blinker, f, sp); return sp; }).ToArray();
+            Host.SetField(blinker, "_blinkTime", 0.5f);
+            fade = Go("Fade", typeof(Image)).GetComponent<Image>();
+            Host.SetField(fade.gameObject.AddComponent<Fader>(), "_fadeImage", fade);
+            new GameObject("LostFocus", typeof(LostFocusManager), typeof(FPSDisplay));
+            var overlay = new GameObject("TutorialOverlay");
+            overlay.SetActive(false);
+            Host.SetField(new GameObject("AddTutorial").AddComponent<AddTutorial>(), "_tutorialObject", overlay);
+            panel = Go("TutorialPanel"); hint = Go("ControlsHint");
+            panel.SetActive(false); hint.SetActive(false);
+            trigger = new GameObject("TutorialTrigger", typeof(BoxCollider)).AddComponent<TutorialTriggerScript>();
+            Host.SetField(trigger, "_tutorialPanel", panel); Host.SetField(trigger, "_controlImage", hint);
+            pages = new[] { Go("Page0", typeof(VideoPlayer)), Go("Page1") };
+            Go("Video", typeof(RawImage)).transform.SetParent(pages[0].transform, false);
+            var dots = new[] { Go("Dot0", typeof(Image)).GetComponent<Image>(), Go("Dot1", typeof(Image)).GetComponent<Image>() };
+            pager = Go("Pager").AddComponent<TutorialSubPanel>();
+            Host.SetField(pager, "TutorialPanels", pages); Host.SetField(pager, "_dots", dots);
+            Host.SetField(pager, "_activeColor", Color.white); Host.SetField(pager, "_inactiveColor", Color.grey);
+            video = Go("IntroVideo", typeof(VideoPlayer)).GetComponent<VideoPlayer>();
+            video.gameObject.AddComponent<PlayVideoOnActivateObject>();
+        });
+        RaceLevel.Frames(1);
+        Sprite firstGlyph = blink.sprite;
+        ReInput.SetAxis(0, "Throttle", 0.3f);
+        RaceLevel.Run(2f);
+
+        Assert.InRange(uiCam.fieldOfView, top.fieldOfView - 0.5f, top.fieldOfView + 0.5f); // (a frame behind: the chase camera moves in LateUpdate)
+        Assert.True(Vector3.Dot(lookAt.forward, (ship.transform.position - lookAt.position).normalized) > 0.999f);
+        Assert.Equal(new Vector2(Screen.width, Screen.height * .115f), bar.sizeDelta);
+        Assert.EndsWith(PlayerMessageScript.ShortName(ObjectManager.Instance.AllPlayers[1].GetComponent<PlayerObjectConfiguration>()._name), tag.text);
+        Assert.All(raceUi, g => Assert.Equal(1f, g.alpha));
+        Assert.Contains(firstGlyph, glyphs); Assert.NotSame(firstGlyph, blink.sprite);
+        Assert.Equal(0f, fade.color.a);
+        Host.Focus(false); Assert.True(Cursor.visible);
+        Host.Focus(true); Assert.False(Cursor.visible);
+        Assert.NotNull(canvas.Find("TutorialOverlay(Clone)"));
+        Assert.True(pages[0].activeSelf && !pages[1].activeSelf && video.isPlaying && pages[0].GetComponent<VideoPlayer>().isPlaying);
+        pager.NextPanel();
+        Assert.True(!pages[0].activeSelf && pages[1].activeSelf);
+
+        // a tutorial trigger volume pauses and shows its hint; A closes it and the race goes on
+        Host.Send(trigger.gameObject, "OnTriggerEnter", ship.GetComponent<BoxCollider>());
+        Assert.True(GameManager.Instance.GameIsPaused && panel.activeSelf && hint.activeSelf);
+        Input.SetButton("AButton_Player1", true);
+        RaceLevel.Frames(1);
+        Assert.False(GameManager.Instance.GameIsPaused || panel.activeSelf || hint.activeSelf);
+        video.gameObject.SetActive(false);
+        Assert.False(video.isPlaying);
+        PlayerMessageScript.EnableTutorial = false;
         RaceLevel.NoExceptions("GameManager.StartSequence");
     }
 }
