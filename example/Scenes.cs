@@ -27,20 +27,27 @@ public static class Scenes
         SceneManager.LoadScene(0);
     }
 
-    static void BuildSplashScene()
+    // the splash scene's persistent objects, kept through every later scene: the game set-up and the online manager
+    public static GameSetupScript BuildPersistentObjects()
     {
         var setup = new GameObject("GameSetup").AddComponent<GameSetupScript>();
         setup.MenuScenes = new[] { Field(Splash), Field(Menu), Field(Loading) };
         Host.SetField(setup, "loadingsceneIndexInList", 2);
         new GameObject("GamesparksManager").AddComponent<GamesparksManager>();
+        return setup;
+    }
 
+    static void BuildSplashScene()
+    {
+        BuildPersistentObjects();
         var splash = new GameObject("SplashScreen").AddComponent<SplashScreen>();
         splash.StartText = Label<TextMeshProUGUI>("StartText");
         splash.menuScene = Field(Menu);
         Host.SetField(splash, "LoadingImage", new GameObject("LoadingImage"));
     }
 
-    static void BuildLoadingScene()
+    // the loading scene: its manager, and one tip shown for at least tipTime seconds
+    public static void BuildLoadingScene(float tipTime = 2f)
     {
         var manager = new GameObject("LoadingScreenManager").AddComponent<LoadingScreenManager>();
         Host.SetField(manager, "_loadingText", Label<TextMeshProUGUI>("LoadingText"));
@@ -48,7 +55,7 @@ public static class Scenes
         Host.SetField(manager, "_progressBar", new GameObject("ProgressBar").AddComponent<Image>());
         Host.SetField(manager, "_fadeOverlay", new GameObject("FadeOverlay").AddComponent<Image>());
         var tip = new GameObject("Tip");
-        tip.AddComponent<LoadingScreenTime>().LoadingTime = 2f;
+        tip.AddComponent<LoadingScreenTime>().LoadingTime = tipTime;
         Host.SetField(manager.gameObject.AddComponent<ShowOneRandomImage>(), "_tips", new[] { tip });
     }
 

@@ -31,7 +31,7 @@ public class CampaignTests : WorldTest
         Host.SceneLoading += scene =>
         {
             if (scene.name == "MenuScene") BuildMenu();
-            else if (scene.name == "LoadingScene") BuildLoadingScene();
+            else if (scene.name == "LoadingScene") Scenes.BuildLoadingScene(1f);
             else if (scene.buildIndex >= 3)
             {
                 // the level's GameManager, not woken here (the race itself is another job): GameSetupScript hands it the set-up
@@ -43,10 +43,7 @@ public class CampaignTests : WorldTest
         SceneManager.sceneLoaded += (scene, mode) => _loaded.Add(scene.name);
         Host.Build(() =>
         {
-            var setup = new GameObject("GameSetup").AddComponent<GameSetupScript>();
-            setup.MenuScenes = new[] { "SplashScene", "MenuScene", "LoadingScene" }.Select(n => new SceneField { SceneName = n }).ToArray();
-            Host.SetField(setup, "loadingsceneIndexInList", 2);
-            new GameObject("GamesparksManager").AddComponent<GamesparksManager>();
+            var setup = Scenes.BuildPersistentObjects();
             Host.SetField(new GameObject("LevelDatabase").AddComponent<LevelDatabase>(), "_levelDataList", _levels);
             var data = new GameObject("CampaignData").AddComponent<CampaignData>();
             data.CampaignCups = new List<CampaignCup> { Cup(0, false, 100, 0, 1), Cup(1, true, 500, 2, 3) };
@@ -147,16 +144,6 @@ public class CampaignTests : WorldTest
             ("_tournamentLeaveButton", Ui<Button>("Leave", root)), ("_tournamentBackButton", Ui<Button>("Back", root)),
             ("_tournamentInfo", _info), ("_feeConfirmationPanel", feePanel), ("_noCreditsPanel", Panel("NoCredits", root)),
             ("_feeConfirmationLocalize", Label("FeeText", feePanel.transform).GetComponent<Localize>()));
-    }
-
-    static void BuildLoadingScene()
-    {
-        var manager = new GameObject("LoadingScreenManager").AddComponent<LoadingScreenManager>();
-        Set(manager, ("_loadingText", Label("LoadingText", null)), ("_levelImageBackground", Ui<Image>("LevelImage", null)),
-            ("_progressBar", Ui<Image>("ProgressBar", null)), ("_fadeOverlay", Ui<Image>("FadeOverlay", null)));
-        var tip = new GameObject("Tip");
-        tip.AddComponent<LoadingScreenTime>().LoadingTime = 1f;
-        Host.SetField(manager.gameObject.AddComponent<ShowOneRandomImage>(), "_tips", new[] { tip });
     }
 
     void OpenMenu(int credits)

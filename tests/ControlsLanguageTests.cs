@@ -39,10 +39,7 @@ public class ControlsLanguageTests : WorldTest
     {
         Host.Build(() =>
         {
-            var setup = Make<GameSetupScript>("GameSetup");
-            setup.MenuScenes = new[] { "SplashScene", "MenuScene", "LoadingScene" }.Select(n => new SceneField { SceneName = n }).ToArray();
-            Host.SetField(setup, "loadingsceneIndexInList", 2);
-            Make<GamesparksManager>("GamesparksManager");
+            var setup = Scenes.BuildPersistentObjects();
         });
         SceneManager.LoadScene("MenuScene");
         Host.Frames(1);

@@ -69,13 +69,10 @@ internal static class RaceLevel
 
     static void BuildManagers()
     {
-        var setup = new GameObject("GameSetup").AddComponent<GameSetupScript>();
-        setup.MenuScenes = new[] { new SceneField { SceneName = "SplashScene" }, new SceneField { SceneName = "MenuScene" }, new SceneField { SceneName = "LoadingScene" } };
-        Host.SetField(setup, "loadingsceneIndexInList", 2);
+        var setup = Scenes.BuildPersistentObjects();
         Host.SetField(setup, "_currentLevel", new LevelData { BuildName = Level, RaceMode = GameManager.RaceType.Single });
         Host.SetField(setup, "_disableStartSequence", true);
         Host.SetField(setup, "GameMode", GameManager.GameMode.QuickRace);
-        new GameObject("GamesparksManager").AddComponent<GamesparksManager>();
         new GameObject("ObjectManager").AddComponent<ObjectManager>();
         var holder = new GameObject("Prefabs");
         Object.DontDestroyOnLoad(holder);

@@ -24,9 +24,7 @@ public class GhostAudioTests : WorldTest
         Host.SceneLoading += scene =>
         {
             if (scene.name != "SplashScene") return;
-            _setup = new GameObject("GameSetup").AddComponent<GameSetupScript>();
-            _setup.MenuScenes = new[] { new SceneField { SceneName = "SplashScene" }, new SceneField { SceneName = "MenuScene" }, new SceneField { SceneName = "LoadingScene" } };
-            new GameObject("GamesparksManager").AddComponent<GamesparksManager>();
+            _setup = Scenes.BuildPersistentObjects();
             if (withAudio) Audio();
         };
         SceneManager.LoadScene("SplashScene");

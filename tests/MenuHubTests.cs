@@ -43,10 +43,7 @@ public class MenuHubTests : WorldTest
         Host.Build(() =>
         {
             // the persistent objects the splash scene made
-            var setup = new GameObject("GameSetup").AddComponent<GameSetupScript>();
-            setup.MenuScenes = new[] { new SceneField { SceneName = "SplashScene" }, new SceneField { SceneName = "MenuScene" }, new SceneField { SceneName = "LoadingScene" } };
-            Host.SetField(setup, "loadingsceneIndexInList", 2);
-            new GameObject("GamesparksManager").AddComponent<GamesparksManager>();
+            var setup = Scenes.BuildPersistentObjects();
             var campaign = new GameObject("Campaign");
             campaign.AddComponent<CampaignData>();
             campaign.AddComponent<CampaignManager>();

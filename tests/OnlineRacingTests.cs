@@ -193,11 +193,9 @@ internal static class OnlineScene
     {
         Host.Build(() =>
         {
-            Setup = new GameObject("GameSetup").AddComponent<GameSetupScript>();
-            Setup.MenuScenes = new[] { new SceneField { SceneName = "SplashScene" }, new SceneField { SceneName = "MenuScene" }, new SceneField { SceneName = "LoadingScene" } };
-            Host.SetField(Setup, "loadingsceneIndexInList", 2);
+            Setup = Scenes.BuildPersistentObjects();
             Host.SetField(Setup, "_summaryColor", SummaryColor);
-            Manager = new GameObject("GamesparksManager").AddComponent<GamesparksManager>();
+            Manager = UnityEngine.Object.FindObjectOfType<GamesparksManager>();
             var gameSparks = new GameObject("GameSparks");
             Messages = gameSparks.AddComponent<GameSparksMessages>();
             Client = gameSparks.AddComponent<GamesparksClientControl>();

@@ -78,10 +78,7 @@ public class OptionsTests : WorldTest
 
     static GameSetupScript NewSetup()
     {
-        var setup = new GameObject("GameSetup").AddComponent<GameSetupScript>();
-        setup.MenuScenes = new[] { new SceneField { SceneName = "SplashScene" }, new SceneField { SceneName = "MenuScene" }, new SceneField { SceneName = "LoadingScene" } };
-        Host.SetField(setup, "loadingsceneIndexInList", 2);
-        new GameObject("GamesparksManager").AddComponent<GamesparksManager>();
+        var setup = Scenes.BuildPersistentObjects();
         return setup;
     }
 

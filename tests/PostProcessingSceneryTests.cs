@@ -45,9 +45,7 @@ public class PostProcessingSceneryTests : WorldTest
         Host.SceneLoading += scene =>
         {
             if (scene.name != "SplashScene") return;
-            _setup = new GameObject("GameSetup").AddComponent<GameSetupScript>();
-            _setup.MenuScenes = new[] { new SceneField { SceneName = "SplashScene" }, new SceneField { SceneName = "MenuScene" }, new SceneField { SceneName = "LoadingScene" } };
-            new GameObject("GamesparksManager").AddComponent<GamesparksManager>();
+            _setup = Scenes.BuildPersistentObjects();
             if (!withAudio) return;
             var audio = new GameObject("AudioManager").AddComponent<AudioManager>();
             Host.SetField(audio, "_ArrowBlinkSound", "event:/SFX/ArrowBlink");

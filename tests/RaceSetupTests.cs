@@ -32,7 +32,7 @@ public class RaceSetupTests : WorldTest
         Host.SceneLoading += scene =>
         {
             if (scene.name == "MenuScene") BuildMenu();
-            else if (scene.name == "LoadingScene") BuildLoadingScene();
+            else if (scene.name == "LoadingScene") Scenes.BuildLoadingScene(3f);
             else if (scene.buildIndex >= 3)
             {
                 // the level's GameManager, not woken here (the race itself is another job): GameSetupScript hands it the set-up
@@ -44,10 +44,7 @@ public class RaceSetupTests : WorldTest
         SceneManager.sceneLoaded += (scene, mode) => _loaded.Add(scene.name);
         Host.Build(() =>
         {
-            var setup = new GameObject("GameSetup").AddComponent<GameSetupScript>();
-            setup.MenuScenes = new[] { "SplashScene", "MenuScene", "LoadingScene" }.Select(n => new SceneField { SceneName = n }).ToArray();
-            Host.SetField(setup, "loadingsceneIndexInList", 2);
-            new GameObject("GamesparksManager").AddComponent<GamesparksManager>();
+            var setup = Scenes.BuildPersistentObjects();
             Host.SetField(new GameObject("LevelDatabase").AddComponent<LevelDatabase>(), "_levelDataList", _data);
         });
         Host.Frames(1);
@@ -118,16 +115,6 @@ public class RaceSetupTests : WorldTest
             ("_nrOfPlayersInGameSelectable", Ui<Button>("PlayersSelectable", settings)), ("_StartRaceButtonSelectable", start),
             ("_nextRaceType", Ui<Button>("RaceTypeNext", settings)), ("_previousRaceType", Ui<Button>("RaceTypePrev", settings)),
             ("_trapToggle", Ui<Toggle>("Traps", settings)));
-    }
-
-    static void BuildLoadingScene()
-    {
-        var manager = new GameObject("LoadingScreenManager").AddComponent<LoadingScreenManager>();
-        Set(manager, ("_loadingText", Label("LoadingText", null)), ("_levelImageBackground", Ui<Image>("LevelImage", null)),
-            ("_progressBar", Ui<Image>("ProgressBar", null)), ("_fadeOverlay", Ui<Image>("FadeOverlay", null)));
-        var tip = new GameObject("Tip");
-        tip.AddComponent<LoadingScreenTime>().LoadingTime = 3f;
-        Host.SetField(manager.gameObject.AddComponent<ShowOneRandomImage>(), "_tips", new[] { tip });
     }
 
     void OpenMenu()

@@ -40,10 +40,7 @@ internal sealed class RaceScene : IDisposable
         };
         Host.Build(() =>
         {
-            scene.Setup = new GameObject("GameSetup").AddComponent<GameSetupScript>();
-            scene.Setup.MenuScenes = new[] { "SplashScene", "MenuScene", "LoadingScene" }.Select(n => new SceneField { SceneName = n }).ToArray();
-            Host.SetField(scene.Setup, "loadingsceneIndexInList", 2);
-            new GameObject("GamesparksManager").AddComponent<GamesparksManager>();
+            scene.Setup = Scenes.BuildPersistentObjects();
         });
         SceneManager.LoadScene("MenuScene");
         Host.Frames(2);

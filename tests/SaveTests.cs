@@ -37,10 +37,7 @@ public class SaveTests : WorldTest, IDisposable
         _levels = Enumerable.Range(0, 2).Select(i => new LevelData { BuildName = "Urban" + (i + 1), BuildIndex = i }).ToList();
         Host.Build(() =>
         {
-            var setup = new GameObject("GameSetup").AddComponent<GameSetupScript>();
-            setup.MenuScenes = new[] { "SplashScene", "MenuScene", "LoadingScene" }.Select(n => new SceneField { SceneName = n }).ToArray();
-            Host.SetField(setup, "loadingsceneIndexInList", 2);
-            new GameObject("GamesparksManager").AddComponent<GamesparksManager>();
+            var setup = Scenes.BuildPersistentObjects();
             Host.SetField(new GameObject("LevelDatabase").AddComponent<LevelDatabase>(), "_levelDataList", _levels);
             var data = new GameObject("CampaignData").AddComponent<CampaignData>();
             data.CampaignCups = Enumerable.Range(0, 2).Select(i => new CampaignCup { CupNr = i, CupName = "Cup" + i, IsLocked = i > 0 }).ToList();
