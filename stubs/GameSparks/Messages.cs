@@ -41,15 +41,32 @@ namespace GameSparks.Api.Messages
         }
     }
 
-    public class ChallengeExpiredMessage : GSMessage
+    // what every message type shares: its static Listener, called when the host delivers one, cleared on a new world
+    public abstract class GSListenedMessage<T> : GSMessage where T : GSListenedMessage<T>
     {
-        public static Action<ChallengeExpiredMessage> Listener;
+        public static Action<T> Listener;
 
-        static ChallengeExpiredMessage()
+        static GSListenedMessage()
         {
             StandIn.Host.WorldReset += () => Listener = null;
         }
 
+        protected GSListenedMessage(GSData data)
+            : base(data)
+        {
+        }
+
+        internal override void Notify()
+        {
+            if (Listener != null)
+            {
+                Listener((T)this);
+            }
+        }
+    }
+
+    public class ChallengeExpiredMessage : GSListenedMessage<ChallengeExpiredMessage>
+    {
         public ChallengeExpiredMessage(GSData data)
             : base(data)
         {
@@ -59,25 +76,10 @@ namespace GameSparks.Api.Messages
         {
             get { return new _Challenge(response.GetGSData("challenge")); }
         }
-
-        internal override void Notify()
-        {
-            if (Listener != null)
-            {
-                Listener(this);
-            }
-        }
     }
 
-    public class ChallengeJoinedMessage : GSMessage
+    public class ChallengeJoinedMessage : GSListenedMessage<ChallengeJoinedMessage>
     {
-        public static Action<ChallengeJoinedMessage> Listener;
-
-        static ChallengeJoinedMessage()
-        {
-            StandIn.Host.WorldReset += () => Listener = null;
-        }
-
         public ChallengeJoinedMessage(GSData data)
             : base(data)
         {
@@ -92,25 +94,10 @@ namespace GameSparks.Api.Messages
         {
             get { return response.GetString("who"); }
         }
-
-        internal override void Notify()
-        {
-            if (Listener != null)
-            {
-                Listener(this);
-            }
-        }
     }
 
-    public class ChallengeWithdrawnMessage : GSMessage
+    public class ChallengeWithdrawnMessage : GSListenedMessage<ChallengeWithdrawnMessage>
     {
-        public static Action<ChallengeWithdrawnMessage> Listener;
-
-        static ChallengeWithdrawnMessage()
-        {
-            StandIn.Host.WorldReset += () => Listener = null;
-        }
-
         public ChallengeWithdrawnMessage(GSData data)
             : base(data)
         {
@@ -120,25 +107,10 @@ namespace GameSparks.Api.Messages
         {
             get { return new _Challenge(response.GetGSData("challenge")); }
         }
-
-        internal override void Notify()
-        {
-            if (Listener != null)
-            {
-                Listener(this);
-            }
-        }
     }
 
-    public class MatchFoundMessage : GSMessage
+    public class MatchFoundMessage : GSListenedMessage<MatchFoundMessage>
     {
-        public static Action<MatchFoundMessage> Listener;
-
-        static MatchFoundMessage()
-        {
-            StandIn.Host.WorldReset += () => Listener = null;
-        }
-
         public MatchFoundMessage(GSData data)
             : base(data)
         {
@@ -191,71 +163,26 @@ namespace GameSparks.Api.Messages
         {
             get { return new GSEnumerable<_Participant>(response.GetObjectList("participants"), (data) => new _Participant(data)); }
         }
-
-        internal override void Notify()
-        {
-            if (Listener != null)
-            {
-                Listener(this);
-            }
-        }
     }
 
-    public class MatchNotFoundMessage : GSMessage
+    public class MatchNotFoundMessage : GSListenedMessage<MatchNotFoundMessage>
     {
-        public static Action<MatchNotFoundMessage> Listener;
-
-        static MatchNotFoundMessage()
-        {
-            StandIn.Host.WorldReset += () => Listener = null;
-        }
-
         public MatchNotFoundMessage(GSData data)
             : base(data)
         {
         }
-
-        internal override void Notify()
-        {
-            if (Listener != null)
-            {
-                Listener(this);
-            }
-        }
     }
 
-    public class MatchUpdatedMessage : GSMessage
+    public class MatchUpdatedMessage : GSListenedMessage<MatchUpdatedMessage>
     {
-        public static Action<MatchUpdatedMessage> Listener;
-
-        static MatchUpdatedMessage()
-        {
-            StandIn.Host.WorldReset += () => Listener = null;
-        }
-
         public MatchUpdatedMessage(GSData data)
             : base(data)
         {
         }
-
-        internal override void Notify()
-        {
-            if (Listener != null)
-            {
-                Listener(this);
-            }
-        }
     }
 
-    public class ScriptMessage : GSMessage
+    public class ScriptMessage : GSListenedMessage<ScriptMessage>
     {
-        public static Action<ScriptMessage> Listener;
-
-        static ScriptMessage()
-        {
-            StandIn.Host.WorldReset += () => Listener = null;
-        }
-
         public ScriptMessage(GSData data)
             : base(data)
         {
@@ -269,14 +196,6 @@ namespace GameSparks.Api.Messages
         public string ExtCode
         {
             get { return response.GetString("extCode"); }
-        }
-
-        internal override void Notify()
-        {
-            if (Listener != null)
-            {
-                Listener(this);
-            }
         }
     }
 }
