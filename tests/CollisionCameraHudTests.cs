@@ -7,6 +7,9 @@ using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.Video;
 using Xunit;
+using Cinemachine;
+using UnityEngine.Playables;
+using UnityEngine.Timeline;
 
 public class CollisionCameraHudTests : WorldTest, System.IDisposable
 {
@@ -150,6 +153,90 @@ public class CollisionCameraHudTests : WorldTest, System.IDisposable
         Assert.Equal(0f, ui.GetComponent<CanvasGroup>().alpha);
         RaceLevel.NoExceptions("GameManager.StartSequence");
     }
+    // the chase camera's finish camera prefab (a timeline director with a virtual camera), as the level's camera has it
+    static void FinishCamera(CameraFollow follow)
+    {
+        var holder = new GameObject("Prefabs"); holder.SetActive(false);
+        var finishCam = new GameObject("FinishCamera", typeof(CinemachineVirtualCamera), typeof(PlayableDirector));
+        finishCam.transform.SetParent(holder.transform);
+        var timeline = ScriptableObject.CreateInstance<TimelineAsset>();
+        timeline.durationMode = TimelineAsset.DurationMode.FixedLength; timeline.fixedDuration = 3f;
+        finishCam.GetComponent<PlayableDirector>().playableAsset = timeline;
+        Host.SetField(follow, "_FinishCameraPrefab", finishCam);
+    }
+
+    [Fact]
+    public void CameraModesShakesAndTheFinishCamera()
+    {
+        RaceLevel.Start();
+        var ship = RaceLevel.Ship(0);
+        var follow = ObjectManager.Instance.AllPlayerCameras[0].GetComponent<CameraFollow>();
+        FinishCamera(follow);
+        Vector3 Local() => ship.transform.InverseTransformPoint(follow.transform.position);
+        void Near(Vector3 expected) => Assert.True((Local() - expected).magnitude < 0.05f, "camera at " + Local() + ", expected " + expected);
+        ReInput.SetAxis(0, "Throttle", 0.4f);
+        RaceLevel.Run(1f);
+
+        // NORMAL chases behind and above; each switch (a second one within 0.1 s is ignored) steps BUMPER, FRONT, HOOD, back to NORMAL
+        Assert.True(Local().z < -5f && Local().y > 0f, "camera at " + Local());
+        follow.SwitchCameraMode(); follow.SwitchCameraMode();
+        RaceLevel.Frames(1); Near(new Vector3(0f, 1.2f, -2.2f));
+        RaceLevel.Run(0.2f); follow.SwitchCameraMode(); RaceLevel.Frames(1); Near(new Vector3(0f, 0.2f, 2.5f));
+        RaceLevel.Run(0.2f); follow.SwitchCameraMode(); RaceLevel.Frames(1); Near(new Vector3(0f, 0.6f, 1f));
+        RaceLevel.Run(0.2f); follow.SwitchCameraMode(); RaceLevel.Run(1f);
+        Assert.True(Local().z < -5f && Local().y > 0f, "camera at " + Local());
+        // FAR (no switch leads there) keeps near the ship; STAY leaves the camera where it is while the ship flies on
+        Host.SetField(follow, "_cameraMode", CameraMode.FAR); RaceLevel.Run(1f);
+        Assert.InRange(Local().magnitude, 3f, 10f);
+        Host.SetField(follow, "_cameraMode", CameraMode.STAY);
+        Vector3 stay = follow.transform.position; RaceLevel.Run(0.5f);
+        Assert.True((follow.transform.position - stay).magnitude < 0.01f);
+        Assert.True((ship.transform.position - stay).magnitude > 5f);
+
+        // a shake moves the camera off its place (bumper: exactly on the ship) and it settles when the shake has run out
+        follow.SwitchCameraMode(); RaceLevel.Run(0.2f); follow.SwitchCameraMode(); RaceLevel.Frames(1);
+        Near(new Vector3(0f, 1.2f, -2.2f));
+        follow.StartShake(0f, 2f, 0f, 1f, 0f, 0f, 20f, 3f);
+        RaceLevel.Frames(1);
+        Assert.True((Local() - new Vector3(0f, 1.2f, -2.2f)).magnitude > 0.5f, "camera at " + Local());
+        RaceLevel.Run(1.2f); Near(new Vector3(0f, 1.2f, -2.2f));
+
+        // the ship finishes (first: the scene's voice-over for the place plays): the finish camera follows and looks at it, the chase camera stops moving
+        foreach (var voiceOver in new[] { "_finishVoiceOver_V01", "_finishVoiceOver_V02" })
+            Host.SetField(AudioManager.Instance, voiceOver, new System.Collections.Generic.List<FMODTRack> { new FMODTRack { Sound = "event:/VO/Finish1" } });
+        RaceLevel.Vehicle(0).Finish(1);
+        var virtualCam = GameObject.Find("FinishCamera(Clone)");
+        Assert.NotNull(virtualCam);
+        Assert.Same(ship.transform, virtualCam.GetComponent<CinemachineVirtualCamera>().Follow);
+        Assert.Same(ship.transform, virtualCam.GetComponent<CinemachineVirtualCamera>().LookAt);
+        Assert.Equal(PlayState.Playing, virtualCam.GetComponent<PlayableDirector>().state);
+        Assert.True(follow.GetComponent<CinemachineBrain>().enabled);
+        Vector3 finished = follow.transform.position; RaceLevel.Run(0.5f);
+        Assert.True((follow.transform.position - finished).magnitude < 0.01f);
+        ReInput.SetAxis(0, "Throttle", 0f);
+        RaceLevel.NoExceptions();
+    }
+
+    [Fact]
+    public void InADeathRaceADeadShipIsOut()
+    {
+        RaceLevel.Start(humans: 1, bots: 1, extra: scene => Host.GetField<LevelData>(GameSetupScript.Instance, "_currentLevel").RaceMode = GameManager.RaceType.DeathRace);
+        Assert.Equal(GameManager.RaceType.DeathRace, GameManager.Instance.CurrentRaceType);
+        var ship = RaceLevel.Ship(0);
+        var collision = ship.GetComponent<PlayerCollision>();
+        FinishCamera(ObjectManager.Instance.AllPlayerCameras[0].GetComponent<CameraFollow>());
+        Fly(1f);
+        collision.KillPlayer();
+        RaceLevel.Run(3f);
+        Assert.False(collision.Alive);
+        Assert.True(ship.GetComponent<VehicleVisuals>().isDissolved());
+        Assert.True(ship.GetComponent<BoxCollider>().isTrigger);
+        Assert.Equal(1, GameManager.Instance.GetPlayerdata(0).Deaths);
+        Assert.True(RaceLevel.Vehicle(0).HasFinished());
+        Assert.False(ObjectManager.Instance.AllPlayers[0].GetComponent<PlayerObjectConfiguration>().Canvas.gameObject.activeSelf);
+        RaceLevel.NoExceptions("GameManager.StartSequence");
+    }
+
     [Fact]
     public void HudHelpersRunInTheRace()
     {

@@ -322,4 +322,59 @@ public class FlyingTests : WorldTest, System.IDisposable
         // the start without the intro (the game's debug setting) enables every player's camera, bots have none (GameManager.cs:1258)
         RaceLevel.NoExceptions("GameManager.StartSequence");
     }
+
+    // a double tap of an air brake starts the barrel roll (StrafeSequence); a pitched turbine levels itself (TurbineRotation); the speed
+    // particles follow the ship (SpeedBehaviour); race line markers drop along "Ship" (RaceLineGenerator); after the finish the AI flies
+    [Fact]
+    public void StrafeTurbineSpeedParticlesRaceLineAndAIAfterFinish()
+    {
+        RaceLevel.Start();
+        var ship = RaceLevel.Ship(0);
+        var vb = RaceLevel.Vehicle(0);
+        TurbineRotation turbine = null;
+        SpeedBehaviour particles = null;
+        RaceLineGenerator line = null;
+        Host.Build(() =>
+        {
+            turbine = new GameObject("Turbine", typeof(Rigidbody)).AddComponent<TurbineRotation>();
+            turbine.transform.SetParent(ship.transform, false);
+            turbine.transform.localEulerAngles = new Vector3(30f, 0f, 0f);
+            turbine.GetComponent<Rigidbody>().useGravity = false;
+            turbine.FloorNormal = Vector3.up;
+            particles = new GameObject("SpeedParticles", typeof(ParticleSystem)).AddComponent<SpeedBehaviour>();
+            Host.SetField(particles, "_player", ship);
+            line = new GameObject("RaceLine").AddComponent<RaceLineGenerator>();
+            Host.SetField(line, "_indicator", new GameObject("Indicator"));
+        });
+        RaceLevel.Run(2f);
+        float pitch = turbine.transform.localEulerAngles.x;
+        Assert.True(System.Math.Abs(pitch > 180f ? pitch - 360f : pitch) < 10f, "turbine pitch " + pitch);
+        Assert.InRange(Vector3.Distance(particles.transform.position, ship.transform.position), 19f, 21f);
+
+        Assert.False(vb.IsBarrelRolling());
+        foreach (float brake in new[] { 1f, 0f, 1f })
+        {
+            ReInput.SetAxis(0, "Left Airbrake", brake);
+            RaceLevel.Frames(1);
+        }
+        Assert.True(vb.IsBarrelRolling());
+        ReInput.SetAxis(0, "Left Airbrake", 0f);
+
+        ReInput.SetAxis(0, Throttle, 1f);
+        RaceLevel.Run(2f);
+        Assert.InRange(line.transform.childCount, 7, 9);
+        Assert.True(line.transform.GetChild(line.transform.childCount - 1).position.x - line.transform.GetChild(0).position.x > 10f);
+
+        ReInput.SetAxis(0, Throttle, 0f);
+        // the first place's voice-over, as the menu scene's AudioManager holds it
+        Host.SetField(AudioManager.Instance, "_finishVoiceOver_V01", new System.Collections.Generic.List<FMODTRack> { new FMODTRack() });
+        // and the finish camera already in place (its prefab's timeline is scene data)
+        Host.SetField(Object.FindObjectOfType<CameraFollow>(), "VirtualCamObject", new GameObject("FinishCam", typeof(UnityEngine.Playables.PlayableDirector), typeof(Cinemachine.CinemachineVirtualCamera)));
+        vb.Finish(1);
+        Assert.True(vb.ISAI());
+        float x = ship.transform.position.x;
+        RaceLevel.Run(3f);
+        Assert.True(ship.transform.position.x - x > 30f, "after finish at " + ship.transform.position);
+        RaceLevel.NoExceptions();
+    }
 }

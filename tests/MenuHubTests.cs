@@ -1,10 +1,11 @@
-// Jobs: the main menu hub (MainMenuScreenBehaviour, InterfaceSlider, MenuScreenCamera) and its gamepad navigation (Rewired UICancel, TabMoveShoulders).
+// Jobs: the main menu hub (MainMenuScreenBehaviour, InterfaceSlider, MenuScreenCamera) and its gamepad navigation (Rewired UICancel, TabMoveShoulders), and the menu helpers (tab/value/field navigation, scroll, tooltip, message boxes, close-up cameras).
 using I2.Loc;
 using Rewired;
 using StandIn;
 using TMPro;
 using UnityEngine;
 using UnityEngine.EventSystems;
+using UnityEngine.Playables;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
@@ -350,6 +351,140 @@ public class MenuHubTests : WorldTest
         Assert.Equal(0.2f, scroll.normalizedPosition.y, 3);
         Assert.Equal(item, back.navigation.selectOnUp);
         Assert.Equal(item, preview.navigation.selectOnUp);
+        NoErrors();
+    }
+
+    // the smaller helpers of the menu's screens, driven by the gamepad, the pointer and the selection
+    [Fact]
+    public void NavigationHelpersMoveTheSelectionChangeValuesShowTipsAndRunTheCloseups()
+    {
+        var m = BuildMenu();
+        Button tabA = null, tabB = null, valueButton = null, field = null, fieldRight = null, flash = null, returnButton = null;
+        Button boxLeft = null, boxRight = null, item = null;
+        GameObject tipPanel = null, boxGo = null;
+        Localize tipLocalize = null;
+        ScrollRect scroll = null;
+        Canvas menuCanvas = null;
+        Camera closeupCam = null;
+        PlayableDirector closeupTimeline = null;
+        Cinemachine.CinemachineVirtualCamera trailerCam = null;
+        int increased = 0;
+        void Right(Selectable a, Selectable b) { var n = a.navigation; n.selectOnRight = b; a.navigation = n; }
+        Host.Build(() =>
+        {
+            tabA = NewButton("ConfigTab"); tabB = NewButton("AppearanceTab"); Right(tabA, tabB);
+            tabA.gameObject.AddComponent<TabMoveTrigger>();
+            valueButton = NewButton("LevelImage");
+            var updater = valueButton.gameObject.AddComponent<SelectableValueUpdater>();
+            updater.IncreaseEvent = new UnityEngine.Events.UnityEvent(); updater.DecreaseEvent = new UnityEngine.Events.UnityEvent();
+            updater.IncreaseEvent.AddListener(() => increased++);
+            field = NewButton("NameField"); fieldRight = NewButton("OkButton"); Right(field, fieldRight);
+            field.gameObject.AddComponent<InputFieldNavigation>();
+            tipPanel = new GameObject("ToolTipPanel"); tipPanel.SetActive(false);
+            var tipText = new GameObject("ToolTipText").AddComponent<TextMeshProUGUI>();
+            tipLocalize = tipText.gameObject.AddComponent<Localize>();
+            var tip = NewButton("BoostItem").gameObject.AddComponent<ShowToolTip>();
+            Host.SetField(tip, "_toolTipPanel", tipPanel); Host.SetField(tip, "_toolTipTextObject", tipText); Host.SetField(tip, "_toolTipText", "Tip_Boost");
+            flash = NewButton("ShipButton"); flash.gameObject.AddComponent<Image>(); flash.gameObject.AddComponent<ShipUIButtonBehaviour>();
+            new GameObject("HideMouse").AddComponent<HideMouse>();
+            returnButton = NewButton("ReturnButton"); returnButton.gameObject.AddComponent<ReturnToActiveButton>();
+            var panel = new GameObject("ScrollPanel", typeof(RectTransform));
+            scroll = panel.AddComponent<ScrollRect>();
+            scroll.viewport = new GameObject("Viewport", typeof(RectTransform)).GetComponent<RectTransform>();
+            scroll.viewport.SetParent(panel.transform); scroll.viewport.sizeDelta = new Vector2(400, 300);
+            scroll.content = new GameObject("Content", typeof(RectTransform)).GetComponent<RectTransform>();
+            scroll.content.SetParent(scroll.viewport); scroll.content.sizeDelta = new Vector2(400, 1000);
+            scroll.normalizedPosition = new Vector2(0, 1);
+            panel.AddComponent<EventSensitiveScrollRect>();
+            item = new GameObject("Row", typeof(RectTransform)).AddComponent<Button>();
+            item.transform.SetParent(scroll.content); item.transform.localPosition = new Vector3(0, -800, 0);
+            menuCanvas = new GameObject("MenuCanvas").AddComponent<Canvas>();
+            var blender = new GameObject("CloseupBlender").AddComponent<CameraMenuCloseupBlender>();
+            blender._canvasToDisable = menuCanvas;
+            closeupTimeline = new GameObject("CloseupTimeline").AddComponent<PlayableDirector>(); closeupTimeline.transform.SetParent(blender.transform);
+            closeupCam = new GameObject("CloseupCam").AddComponent<Camera>(); closeupCam.transform.SetParent(blender.transform);
+            trailerCam = new GameObject("TrailerCam").AddComponent<Cinemachine.CinemachineVirtualCamera>(); trailerCam.enabled = false;
+            trailerCam.gameObject.AddComponent<TrailerCinemachineOld>();
+            boxGo = new GameObject("MessageBox");
+            boxLeft = NewButton("Left", boxGo.transform); boxLeft.gameObject.AddComponent<Text>();
+            boxRight = NewButton("Right", boxGo.transform); boxRight.gameObject.AddComponent<Text>();
+            var box = boxGo.AddComponent<MessageBox>();
+            Host.SetField(box, "_leftBtn", boxLeft); Host.SetField(box, "_rightBtn", boxRight);
+            Host.SetField(box, "_headerText", new GameObject("Header").AddComponent<Text>()); Host.SetField(box, "_bodyText", new GameObject("Body").AddComponent<Text>());
+        });
+        TabMoveTrigger.ActiveSelectable = tabA.gameObject;   // as ItemManager sets it, with the tab selected
+        tabA.Select();
+        Host.Frames(1);
+        Assert.False(Cursor.visible);
+        Assert.False(closeupCam.enabled);
+
+        void Press(string action) { ReInput.SetButton(0, action, true); Host.Frames(1); ReInput.SetButton(0, action, false); Host.Frames(1); }
+        void Stick(float x) { ReInput.SetAxis(0, "UIHorizontal", x); Host.Frames(1); }
+        Press("RightTrigger");
+        Assert.Equal(tabB.gameObject, TabMoveTrigger.ActiveSelectable);
+        Assert.Equal(tabB.gameObject, m.Events.currentSelectedGameObject);
+
+        // the return button goes back to what was selected before it
+        returnButton.Select(); Host.Frames(1);
+        returnButton.GetComponent<ReturnToActiveButton>().activatePreviousActive();
+        Assert.Equal(tabB.gameObject, m.Events.currentSelectedGameObject);
+
+        valueButton.Select(); Host.Frames(1);
+        Stick(0.5f); Stick(0f);
+        Assert.Equal(1, increased);
+
+        // an input field passes the stick on once the stick was released on it
+        field.Select(); Host.Frames(1);
+        Stick(0.5f); Assert.Equal(field.gameObject, m.Events.currentSelectedGameObject);
+        Stick(0f); Stick(0.5f); Stick(0f);
+        Assert.Equal(fieldRight.gameObject, m.Events.currentSelectedGameObject);
+
+        item.Select();
+        ((IUpdateSelectedHandler)scroll.GetComponent<EventSensitiveScrollRect>()).OnUpdateSelected(new BaseEventData(m.Events));
+        Assert.Equal(0.2f, scroll.normalizedPosition.y, 3);
+
+        // the tooltip shows after 2 s of hovering and goes 2 s after leaving
+        var tipper = GameObject.Find("BoostItem").GetComponent<ShowToolTip>();
+        tipper.OnPointerEnter(new PointerEventData(m.Events));
+        Host.RunSeconds(2.1f);
+        Assert.True(tipPanel.activeSelf);
+        Assert.Equal("Tip_Boost", tipLocalize.Term);
+        tipper.OnPointerExit(new PointerEventData(m.Events));
+        Host.RunSeconds(2.1f);
+        Assert.False(tipPanel.activeSelf);
+
+        var ship = flash.GetComponent<ShipUIButtonBehaviour>();
+        ship.SetGreyedOut();
+        Assert.Equal(100f / 255f, flash.GetComponent<Image>().color.a, 3);
+        ship.StartFlashing(); Host.RunSeconds(0.25f);
+        Assert.Equal(0f, flash.GetComponent<Image>().color.a);
+
+        // Drift starts the close-up and the trailer camera
+        Press("Drift");
+        Assert.False(menuCanvas.enabled);
+        Assert.True(closeupCam.enabled);
+        Assert.True(trailerCam.enabled);
+
+        var msg = boxGo.GetComponent<MessageBox>();
+        bool okClicked = false;
+        msg.ShowMsgBox(MessageBoxType.OkCancel, "Body", () => okClicked = true, null, "Header");
+        Assert.Equal("Ok", boxLeft.GetComponent<Text>().text);
+        msg.ClickRightBtn();
+        Assert.True(okClicked);
+        Assert.False(boxGo.activeSelf);
+
+        // the message box of the _Game scripts takes the selection and goes on OK
+        Button ok = null; MessageBoxScript script = null;
+        Host.Build(() =>
+        {
+            var go = new GameObject("MessageBoxScript");
+            ok = NewButton("OkButton", go.transform);
+            Host.SetField(go.AddComponent<MessageBoxScript>(), "_okButton", ok);
+            script = go.GetComponent<MessageBoxScript>();
+        });
+        Assert.Equal(ok.gameObject, m.Events.currentSelectedGameObject);
+        script.OkButtonClick(); Host.Frames(1);
+        Assert.True(script == null);
         NoErrors();
     }
 
