@@ -91,6 +91,7 @@ public class RaceSetupTests : WorldTest
         _config = Ui<GameConfigurationOptions>("GameSetupSubPanel", root);
         _config.gameObject.AddComponent<CanvasGroup>();
         var settings = Ui<RectTransform>("LevelSettingsSubPanel", _config);
+        settings.gameObject.SetActive(false);      // hidden until Next, as the scene has it
         var levelImage = Ui<Image>("LevelImage", selection);
         levelImage.gameObject.AddComponent<Button>();
         var start = Ui<Button>("StartRace", root);
@@ -184,6 +185,10 @@ public class RaceSetupTests : WorldTest
         Assert.Equal(new[] { "MenuScene", "LoadingScene", "Urban1" }, _loaded);
         Assert.Equal((4, 3, GameManager.RaceType.DeathRace),   // a death race runs one lap fewer than its players
             (GameManager.Instance.TotalNumberOfPlayers, GameManager.Instance.NumLaps, GameManager.Instance.CurrentRaceType));
+
+        OpenMenu();                                          // the saved panels are rebuilt under the hidden settings panel
+        Assert.Equal(("/", "4"), (Host.GetField<TextMeshProUGUI>(_config, "_currentLapsText").text, Host.GetField<TextMeshProUGUI>(_config, "_currentPlayers").text));
+        Assert.Equal((3, 1, 3), (setup.Laps, setup.NumberOfPlayers, setup.Bots));
         Assert.DoesNotContain(Host.Errors, e => e.StartsWith("Exception"));
     }
 }

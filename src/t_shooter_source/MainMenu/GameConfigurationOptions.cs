@@ -573,7 +573,7 @@ public class GameConfigurationOptions : MonoBehaviour
                     _prevPlayerPanel = null;
 
                     //Add control eventTriggers
-                    EventTrigger pointerDownTrigger = pp.GetComponentInChildren<EventTrigger>();
+                    EventTrigger pointerDownTrigger = pp.GetComponentInChildren<EventTrigger>(true);
                     EventTrigger.Entry pointerDownEntry = new EventTrigger.Entry();
 
                     pointerDownEntry.eventID = EventTriggerType.PointerDown;
@@ -595,7 +595,7 @@ public class GameConfigurationOptions : MonoBehaviour
                     _currentPlayerPanel = pp;
 
                     //Add control eventTriggers
-                    EventTrigger pointerDownTrigger = pp.GetComponentInChildren<EventTrigger>();
+                    EventTrigger pointerDownTrigger = pp.GetComponentInChildren<EventTrigger>(true);
                     EventTrigger.Entry pointerDownEntry = new EventTrigger.Entry();
 
                     pointerDownEntry.eventID = EventTriggerType.PointerDown;
