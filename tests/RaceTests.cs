@@ -55,23 +55,25 @@ public class RaceTests : WorldTest
         race.Frame(30);
         TrackManager track = race.Track;
         Assert.Equal(2, GameManager.Instance.NumLaps);
-        float[] speeds = { 0.2f, 0.3f, 0.25f }; // the second human wins, the first is last
+        float[] speeds = { 0.25f, 0.3f, 0.2f }; // the bot is out first, then the first human; the second human wins
 
         race.Drive(speeds, () => track.GetCurrentNumberOfPlayerAlive() == 2);
-        Assert.False(ObjectManager.Instance.AllPlayerShips[0].GetComponent<PlayerCollision>().Alive);
-        Assert.True(track.HasFinished(0));
-        Assert.Equal(1, GameManager.Instance.GetPlayerdata(0).Deaths);
+        Assert.False(ObjectManager.Instance.AllPlayerShips[2].GetComponent<PlayerCollision>().Alive);
+        Assert.True(track.HasFinished(2));
+        Assert.Equal(1, GameManager.Instance.GetPlayerdata(2).Deaths);
         Assert.False(GameManager.Instance.GameOver);
 
         race.Drive(speeds, () => GameManager.Instance.GameOver);
         Assert.Equal(1, track.GetCurrentNumberOfPlayerAlive());
-        Assert.False(ObjectManager.Instance.AllPlayerShips[2].GetComponent<PlayerCollision>().Alive);
+        Assert.False(ObjectManager.Instance.AllPlayerShips[0].GetComponent<PlayerCollision>().Alive);
         Assert.Equal(Name(1), GameManager.Instance.RaceWinner);
         // finished in first place: the winner's name goes to the HUD
         Assert.Equal(Name(1), typeof(PlayerCanvas).GetField("_nameText", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null));
 
         race.Drive(speeds, () => ObjectManager.Instance.RaceSummaryScreen.activeSelf);
-        Assert.Equal(new[] { 1, 2, 0 }.Select(Name), SummaryRows(1));
+        // the last ship out ends in the winner's frame: the winner still comes first, then the reverse order of elimination
+        Assert.Equal(new[] { 1, 0, 2 }.Select(Name), SummaryRows(1));
+        Assert.Equal(Name(1), Host.GetField<TextMeshProUGUI>(ObjectManager.Instance.RaceSummaryScreen.GetComponent<RaceSummary>(), "_winnerName").text);
         Assert.Empty(RaceScene.Exceptions);
     }
 

@@ -960,7 +960,7 @@ public partial class TrackManager : MonoBehaviour
 
     public List<GameManager.PlayerData> SortByTime()
     {
-        List<GameManager.PlayerData> newOrder = GameManager.Instance.GetPlayersDatas().OrderByDescending(x => x.TotalTimeSeconds).ToList();
+        List<GameManager.PlayerData> newOrder = GameManager.Instance.GetPlayersDatas().OrderByDescending(x => x.TotalTimeSeconds).ThenBy(x => GetPlace(x.playerId)).ToList();
 
         for (int i = 0; i < newOrder.Count; i++)
         {
