@@ -98,7 +98,7 @@ public class TrapsPickupsTests : WorldTest, IDisposable
     RaceScene _race;
     readonly List<PickupBehaviour> _pickups = new List<PickupBehaviour>();
 
-    void StartRace(Action level)
+    void StartRace(Action level, int bots = 0)
     {
         Host.SceneLoading += scene =>
         {
@@ -127,7 +127,7 @@ public class TrapsPickupsTests : WorldTest, IDisposable
                 level();
             });
         };
-        _race = RaceScene.Load(2, 0);
+        _race = RaceScene.Load(2, bots);
         _race.RunStart();
         Host.Errors.Clear();
     }
@@ -213,7 +213,7 @@ public class TrapsPickupsTests : WorldTest, IDisposable
             part.OnTriggerEnterParent.AddComponent<ParticleSystem>();
             Host.SetField(trap, "_trapObjects", new[] { part });
             Host.SetField(trap, "_trapLocation", zone);
-        });
+        }, bots: 1);
         LineUp();
 
         // flying through pickups: one more each time, a dot per pickup, the pickup gone for a second
@@ -233,8 +233,9 @@ public class TrapsPickupsTests : WorldTest, IDisposable
         Assert.Equal(3, ActiveDots(0));
         Assert.Equal(2, Ship(1).GetNumPickups());
         Assert.Equal(3, GameManager.Instance.GetPlayerdata(0).PickupsCollected);
+        Assert.NotEqual(0, Ship(2).GetNumPickups());  // the bot holds the pickups the game gives bots
 
-        // racer 0 fires the trap: it costs him 3 pickups and its zone strips racer 1, who is behind him
+        // racer 0 fires the trap: it costs him 3 pickups and its zone strips racer 1, who is behind him, and the bot (no HUD)
         LineUp();
         Assert.True(ObjectManager.Instance.AllTraps[0].GetComponent<AbstractTrap>().IsAvailable(0));
         PressTrapButton();
@@ -243,10 +244,13 @@ public class TrapsPickupsTests : WorldTest, IDisposable
         Assert.Equal(1, GameManager.Instance.GetPlayerdata(0).TrapsTriggered);
         Host.Send(zone, "OnTriggerEnter", ShipCollider(1));
         Host.Send(zone, "OnTriggerEnter", ShipCollider(1));
+        Host.Send(zone, "OnTriggerEnter", ShipCollider(2));
+        Host.Send(zone, "OnTriggerEnter", ShipCollider(2));
         _race.Seconds(1f);
         Assert.Equal(0, Ship(1).GetNumPickups());
         Assert.Equal(0, ActiveDots(1));
-        Assert.Equal(1, Hud(0).GetTrapStreak());
+        Assert.Equal(0, Ship(2).GetNumPickups());
+        Assert.Equal(2, Hud(0).GetTrapStreak());
         Assert.Empty(Exceptions);
     }
 
@@ -262,7 +266,7 @@ public class TrapsPickupsTests : WorldTest, IDisposable
             Host.SetField(freeze, "IceSteamCloud", Child(zone, "Cloud").AddComponent<ParticleSystem>());
             Host.SetField(trap, "_trapObjects", new[] { freeze });
             Host.SetField(trap, "_trapLocation", zone);
-        });
+        }, bots: 1);
         LineUp();
         Collect(0, 0);
         Collect(0, 1);

@@ -2252,6 +2252,10 @@ public partial class VehicleBehaviour : NetworkBehaviour
         {
             _onShipUi.RemoveActivePowerups(0.6f);
         }
+        else
+        {
+            RemoveAllPickups();
+        }
     }
 
     public void RemoveAllPickups()
