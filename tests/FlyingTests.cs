@@ -205,6 +205,8 @@ internal static class RaceLevel
         right.transform.localPosition = new Vector3(1f, 0f, -2.5f);
         Host.SetField(vb, "PS_Engine_L", left);
         Host.SetField(vb, "PS_Engine_R", right);
+        Host.SetField(ship.AddComponent<SoundScript_Engine>(), "EnginePosition", engines);
+        Child(ship.transform, "Model", typeof(ConfigureShip));
         Host.SetField(vb, "PS_Break_L", Child(ship.transform, "BreakL").AddComponent<ParticleSystem>());
         Host.SetField(vb, "PS_Break_R", Child(ship.transform, "BreakR").AddComponent<ParticleSystem>());
         Host.SetField(vb, "LeftTrigger", Child(ship.transform, "LeftTrigger", typeof(TriggerState)));

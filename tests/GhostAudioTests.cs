@@ -194,7 +194,31 @@ public class GhostAudioTests : WorldTest
     }
 
     [Fact]
-    public void The_engine_sound_follows_speed_and_throttle_and_buttons_and_level_pieces_play()
+    public void Each_ship_in_the_race_gets_its_models_engine_sound_following_its_speed_and_throttle()
+    {
+        PlayerPrefs.SetInt("ShipNr", 1); // the hangar's current ship
+        using var race = RaceScene.Load(1, 1);
+        race.RunStart();
+        Rewired.ReInput.SetAxis(0, "Throttle", 0.8f);
+        race.Frame(2);
+        EventRecord[] engines = RuntimeManager.Events.Where(e => e.Path.StartsWith("event:/Engine/Ship")).ToArray();
+        Assert.Equal(new[] { "event:/Engine/Ship2", "event:/Engine/Ship1" }, engines.Select(e => e.Path)); // the human's model, the bot's the first
+        for (int i = 0; i < 2; i++)
+        {
+            VehicleBehaviour ship = ObjectManager.Instance.AllPlayerVehicleBehaviour[i];
+            Assert.Equal(PLAYBACK_STATE.PLAYING, engines[i].State);
+            Assert.False(engines[i].Paused);
+            Assert.Equal((float)i, engines[i].Parameters["PlayerIndex"]);
+            Assert.True(ship.GetVelocityPercentage() > 0.01f);
+            Assert.Equal(Mathf.Clamp01(ship.GetVelocityPercentage()), engines[i].Parameters["RPM"], 4);
+        }
+        VehicleBehaviour human = ObjectManager.Instance.AllPlayerVehicleBehaviour[0];
+        Assert.Equal(Mathf.Clamp(0.8f / human.GetVelocityPercentage(), 0f, 10f) / 10f, engines[0].Parameters["Load"], 4);
+        Assert.Empty(RaceScene.Exceptions);
+    }
+
+    [Fact]
+    public void Buttons_and_level_pieces_play()
     {
         Boot(withAudio: true);
         Host.SetField(AudioManager.Instance, "_buttonClickSound", "event:/UI/Click");
@@ -207,18 +231,10 @@ public class GhostAudioTests : WorldTest
         Assert.Equal(PLAYBACK_STATE.PLAYING, Event("event:/UI/Click").State);
 
         Race("Urban1");
-        SoundScript_Engine engine = null;
         StudioEventEmitter emitter = null;
         Text songLabel = null;
         Host.Build(() =>
         {
-            var control = _ship.AddComponent<VehicleControl>();
-            control.enabled = false;
-            Host.SetField(control, "_throttle", 0.8f);
-            engine = _ship.AddComponent<SoundScript_Engine>();
-            Host.SetField(engine, "EnginePosition", _ship);
-            Host.SetField(engine, "EngineShip2", "event:/Engine/Ship2");
-            Host.SetField(engine, "_floorAmbient", "event:/Engine/Floor");
             var level = new GameObject("LevelSounds");
             emitter = level.AddComponent<StudioEventEmitter>();
             Host.SetField(level.AddComponent<StartSoundAfterXSeconds>(), "_eventEmitter", emitter);
@@ -228,19 +244,10 @@ public class GhostAudioTests : WorldTest
             songLabel = new GameObject("Billboard").AddComponent<Text>();
             Host.SetField(songLabel.gameObject.AddComponent<AdvertisementSongs>(), "Text", songLabel);
         });
-        _ship.GetComponent<Rigidbody>().useGravity = false; // hovering
-        _ship.GetComponent<Rigidbody>().velocity = new Vector3(0, 0, 150f); // half of the terminal 300
-        engine.SetSHipNr(1); // VehicleBehaviour hands the ship's model over
         Host.Frames(1);
         Assert.False(emitter.enabled);
         _game.GameIsStarted = true;
         Host.RunSeconds(1.1f);
-        EventRecord sound = Event("event:/Engine/Ship2");
-        Assert.Equal(PLAYBACK_STATE.PLAYING, sound.State);
-        Assert.False(sound.Paused);
-        Assert.Equal(0.5f, sound.Parameters["RPM"], 3);
-        Assert.Equal(0.16f, sound.Parameters["Load"], 3); // throttle 0.8 / speed 0.5, over 10
-        Assert.Equal(PLAYBACK_STATE.PLAYING, Event("event:/Engine/Floor").State);
         Assert.True(emitter.enabled); // a second after the start
         Assert.Equal(PLAYBACK_STATE.PLAYING, Event("event:/Test").State);
         Assert.StartsWith("NOW PLAYING", songLabel.text);

@@ -308,7 +308,10 @@ internal sealed class RaceScene : IDisposable
         var collision = ship.AddComponent<PlayerCollision>();
         ship.AddComponent<AI_GenerateDirectionVector>();
         ship.AddComponent<GhostBehaviour>();
-        ship.AddComponent<SoundScript_Engine>();
+        var engine = ship.AddComponent<SoundScript_Engine>();
+        Fill(engine, ship);
+        foreach (int nr in new[] { 1, 2, 3 }) Host.SetField(engine, "EngineShip" + nr, "event:/Engine/Ship" + nr);
+        Child(ship, "Model").AddComponent<ConfigureShip>();
         var shipUi = Child(ship, "OnShipUI");
         shipUi.AddComponent<CanvasGroup>();
         shipUi.AddComponent<PlayableDirector>().playOnAwake = false;

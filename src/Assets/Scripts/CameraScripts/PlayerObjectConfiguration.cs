@@ -131,6 +131,8 @@ public class PlayerObjectConfiguration : MonoBehaviour
                 {
                     _listener.enabled = true;
                 }
+                //the engine of the ship the racer flies: a local player's current ship, an online player's sent one, a bot's the first
+                _ship.GetComponent<VehicleBehaviour>().SetShipNumber(GameManager.Instance.IsControlledPlayer(playerId.PlayerNumber) ? PlayerPrefs.GetInt("ShipNr") : _ship.GetComponentInChildren<ConfigureShip>().CurrentShipConfig.ShipNr);
             }
         }
     }
