@@ -168,22 +168,26 @@ public class CollisionCameraHudTests : WorldTest, System.IDisposable
     [Fact]
     public void CameraModesShakesAndTheFinishCamera()
     {
-        RaceLevel.Start();
+        RaceLevel.Start(humans: 2);
         var ship = RaceLevel.Ship(0);
         var follow = ObjectManager.Instance.AllPlayerCameras[0].GetComponent<CameraFollow>();
+        var other = ObjectManager.Instance.AllPlayerCameras[1].GetComponent<CameraFollow>();
         FinishCamera(follow);
         Vector3 Local() => ship.transform.InverseTransformPoint(follow.transform.position);
         void Near(Vector3 expected) => Assert.True((Local() - expected).magnitude < 0.05f, "camera at " + Local() + ", expected " + expected);
+        void Switch() { ReInput.SetButton(0, "Change Camera", true); RaceLevel.Frames(1); ReInput.SetButton(0, "Change Camera", false); RaceLevel.Frames(1); }
         ReInput.SetAxis(0, "Throttle", 0.4f);
         RaceLevel.Run(1f);
 
-        // NORMAL chases behind and above; each switch (a second one within 0.1 s is ignored) steps BUMPER, FRONT, HOOD, back to NORMAL
+        // NORMAL chases behind and above; each press of the first player's "Change Camera" (a second within 0.1 s is ignored) steps
+        // his camera to BUMPER, FRONT, HOOD, back to NORMAL; the second player's stays
         Assert.True(Local().z < -5f && Local().y > 0f, "camera at " + Local());
-        follow.SwitchCameraMode(); follow.SwitchCameraMode();
-        RaceLevel.Frames(1); Near(new Vector3(0f, 1.2f, -2.2f));
-        RaceLevel.Run(0.2f); follow.SwitchCameraMode(); RaceLevel.Frames(1); Near(new Vector3(0f, 0.2f, 2.5f));
-        RaceLevel.Run(0.2f); follow.SwitchCameraMode(); RaceLevel.Frames(1); Near(new Vector3(0f, 0.6f, 1f));
-        RaceLevel.Run(0.2f); follow.SwitchCameraMode(); RaceLevel.Run(1f);
+        Switch(); Switch();
+        Near(new Vector3(0f, 1.2f, -2.2f));
+        RaceLevel.Run(0.2f); Switch(); Near(new Vector3(0f, 0.2f, 2.5f));
+        RaceLevel.Run(0.2f); Switch(); Near(new Vector3(0f, 0.6f, 1f));
+        Assert.Equal(CameraMode.NORMAL, Host.GetField<CameraMode>(other, "_cameraMode"));
+        RaceLevel.Run(0.2f); Switch(); RaceLevel.Run(1f);
         Assert.True(Local().z < -5f && Local().y > 0f, "camera at " + Local());
         // FAR (no switch leads there) keeps near the ship; STAY leaves the camera where it is while the ship flies on
         Host.SetField(follow, "_cameraMode", CameraMode.FAR); RaceLevel.Run(1f);
@@ -194,7 +198,7 @@ public class CollisionCameraHudTests : WorldTest, System.IDisposable
         Assert.True((ship.transform.position - stay).magnitude > 5f);
 
         // a shake moves the camera off its place (bumper: exactly on the ship) and it settles when the shake has run out
-        follow.SwitchCameraMode(); RaceLevel.Run(0.2f); follow.SwitchCameraMode(); RaceLevel.Frames(1);
+        Switch(); RaceLevel.Run(0.2f); Switch();
         Near(new Vector3(0f, 1.2f, -2.2f));
         follow.StartShake(0f, 2f, 0f, 1f, 0f, 0f, 20f, 3f);
         RaceLevel.Frames(1);

@@ -5,7 +5,7 @@ using UnityEngine;
  * class VehicleControl
  * The ship's input: reads the player's Rewired actions into an InputPackage and hands it to VehicleBehaviour every physics step.
  * Throttle drives both engines; each air brake holds back the engine on its side (both together brake), and a double tap
- * of an air brake strafes/barrel rolls to that side (StrafeSequence).
+ * of an air brake strafes/barrel rolls to that side (StrafeSequence). "Change Camera" switches the player's chase camera mode.
  */
 public class VehicleControl : MonoBehaviour
 {
@@ -17,6 +17,7 @@ public class VehicleControl : MonoBehaviour
     private const string BoostAction = "Boost";
     private const string TrapAction = "Trigger Trap";
     private const string DriftAction = "Drift";
+    private const string ChangeCameraAction = "Change Camera";
 
     public PlayerControls InputMode = PlayerControls.ANTIGRAV_RACER_CONTROL;
 
@@ -66,6 +67,10 @@ public class VehicleControl : MonoBehaviour
         if (_player.GetButtonDown(TrapAction))
         {
             _trapPressed = true;
+        }
+        if (_player.GetButtonDown(ChangeCameraAction))
+        {
+            ObjectManager.Instance.AllPlayerCameras[_playerID].GetComponent<CameraFollow>().SwitchCameraMode();
         }
 
         _strafeSequence.Update(_playerID.ToString(), Time.deltaTime, _player.GetAxis(LeftAirbrakeAction), _player.GetAxis(RightAirbrakeAction));
