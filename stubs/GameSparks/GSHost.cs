@@ -2,7 +2,8 @@
 // their answers, messages and real-time packets delivered. Cleared on StandIn.Host.WorldReset.
 //   Sent                         every request sent: its type ("LogEventRequest", "AuthenticationRequest", ...) and data
 //   Answer(key, data, errors)    the answer to requests of type `key`, or to Log(Challenge)EventRequests of event key `key`
-//                                (event key first); errors go under "error". None registered: an empty, error-free answer.
+//                                (event key first); errors go under "error". None registered: an empty, error-free answer,
+//                                but an AuthenticationRequest is refused (error DETAILS "UNRECOGNISED"), as for an unknown account.
 //   SetAvailable / SetAuthenticated   GS.Available (true at start) and GS.Authenticated (false at start)
 //   Deliver(message)             hands a message to its type's Listener
 //   SentPackets, RTConnected     real-time packets sent through GameSparksRTUnity.SendData; Connect()/Disconnect() state
@@ -89,6 +90,10 @@ namespace GameSparks.Core
             string eventKey = request.GetString("eventKey");
             if ((eventKey == null || !answers.TryGetValue(eventKey, out answer)) && !answers.TryGetValue(requestType, out answer))
             {
+                if (requestType == "AuthenticationRequest")
+                {
+                    return new GSObject(new Dictionary<string, object> { { "error", new GSData(new Dictionary<string, object> { { "DETAILS", "UNRECOGNISED" } }) } });
+                }
                 return new GSObject();
             }
             return new GSObject(new Dictionary<string, object>(answer.BaseData));
