@@ -155,7 +155,7 @@ public class CampaignTests : WorldTest
     }
 
     // what RaceSummary does with a campaign race's finishing order (player ids; 0 is the player, n the bot n-1)
-    static void FinishRace(params int[] order)
+    internal static void FinishRace(params int[] order)
     {
         for (int i = 0; i < order.Length; i++)
             Manager.IncreasePlayersScores(new GameManager.PlayerData { playerId = order[i] }, i + 1);

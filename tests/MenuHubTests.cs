@@ -48,6 +48,8 @@ public class MenuHubTests : WorldTest
             var campaign = new GameObject("Campaign");
             campaign.AddComponent<CampaignData>();
             campaign.AddComponent<CampaignManager>();
+            campaign.AddComponent<CampaignDatabase>();
+            campaign.AddComponent<LevelDatabase>();
 
             m.Events = new GameObject("EventSystem").AddComponent<EventSystem>();
 

@@ -1,11 +1,15 @@
-// Job: the encrypted save file (player details, achievements, campaign) loaded at the game's start and written back (issue 9).
+// Job: the encrypted save file (player details, achievements, campaign) loaded at the game's start and written back (issue 9);
+// what the game saved comes back at its next start: the campaign, the bought hangar items, the online account (issue 30).
 using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using GameSparks.Core;
 using StandIn;
+using TMPro;
 using UnityEngine;
 using Xunit;
+using static OnlineScene;
 
 public class SaveTests : WorldTest, IDisposable
 {
@@ -28,11 +32,13 @@ public class SaveTests : WorldTest, IDisposable
 
     string SaveFile => Path.Combine(_folder, "SaveFile2.dat");
 
-    // a new start of the game on the same folder: fresh objects and the save manager's statics as a new process has them
-    void StartGame()
+    // a new start of the game on the same folder: fresh objects and the save manager's statics as a new process has them;
+    // `server` registers the online server's answers before the start. The cups race the two levels; one wing is for sale.
+    void StartGame(Action server = null)
     {
         Host.NewWorld();
         Host.SetBuildScenes(Scenes.BuildList());
+        server?.Invoke();
         SaveManager.Unload();
         _levels = Enumerable.Range(0, 2).Select(i => new LevelData { BuildName = "Urban" + (i + 1), BuildIndex = i }).ToList();
         Host.Build(() =>
@@ -40,53 +46,95 @@ public class SaveTests : WorldTest, IDisposable
             var setup = Scenes.BuildPersistentObjects();
             Host.SetField(new GameObject("LevelDatabase").AddComponent<LevelDatabase>(), "_levelDataList", _levels);
             var data = new GameObject("CampaignData").AddComponent<CampaignData>();
-            data.CampaignCups = Enumerable.Range(0, 2).Select(i => new CampaignCup { CupNr = i, CupName = "Cup" + i, IsLocked = i > 0 }).ToList();
+            data.CampaignCups = Enumerable.Range(0, 2).Select(i => new CampaignCup { CupNr = i, CupName = "Cup" + i, IsLocked = i > 0,
+                CampaignLevelList = _levels.Select(l => new CampaignLevel { LevelDataIndex = l.BuildIndex }).ToList(), BotDifficulties = new List<BotDifficulty>() }).ToList();
             data.CampaignBots = Enumerable.Range(1, 7).Select(i => new CampaignBot { Name = "Bot" + i }).ToList();
             new GameObject("CampaignDatabase").AddComponent<CampaignDatabase>();
             new GameObject("CampaignManager").AddComponent<CampaignManager>().Player = new CampaignPlayer();
+            var wing = new AntigravWingItem { ItemName = "Wing1", locked = true, ItemCost = 500, VirtualGoodName = "WING1" };
+            Host.SetField(new GameObject("ItemData").AddComponent<ItemDatabase>(), "_wingList", new List<AntigravWingItem> { wing });
+            var gameSparks = new GameObject("GameSparks");
+            gameSparks.AddComponent<GameSparksMessages>();
+            gameSparks.AddComponent<GamesparksClientControl>();
         });
         Host.Frames(1);
     }
 
+    // the hangar's buy panel: the item's button shows it, its confirm button buys
+    static void BuyOffline(AntigravItem item)
+    {
+        AccountMenu account = null;
+        Host.Build(() =>
+        {
+            account = new GameObject("AccountPanel").AddComponent<AccountMenu>();
+            foreach (string panel in new[] { "_buyConfirmationPanel", "_warningPanel" }) Host.SetField(account, panel, new GameObject(panel));
+            foreach (string text in new[] { "_itemNameText", "_itemCostText" }) Host.SetField(account, text, new GameObject(text).AddComponent<TextMeshProUGUI>());
+        });
+        account.ShowBuyConfirmationPanel(item);
+        account.ConfirmBuy();
+    }
+
     [Fact]
-    public void DetailsAndCampaignInProgressAreReadBackAtTheNextStart()
+    public void DetailsCampaignInProgressAndBoughtItemsAreReadBackAtTheNextStart()
     {
         Assert.True(File.Exists(SaveFile));           // the first start makes the file
+        Assert.Null(CampaignManager.Instance.GetCurrentCup());   // and a fresh save has no cup in progress
         SaveManager.SaveDisplayName(new string('x', 2000));
         SaveManager.SaveAll();                         // a longer save first: the later, shorter one must still read back
 
         SaveManager.SaveDisplayName("Pilot");
         SaveManager.SaveCredits(750);
         SaveManager.SaveEloScore(1234);
-        SaveManager.SaveVirtualsGoods(new Dictionary<string, object> { { "Ship2", 1 } });
         SaveManager.SaveAchievementData(new AchievementData { NrOfTriggeredTraps = 3, PlayedLevelsIndexList = { 0, 1 } });
-        var manager = CampaignManager.Instance;
-        var cups = CampaignData.Instance.CampaignCups;
-        cups[0].HasWon = true;
-        cups[1].IsLocked = false;
-        cups[1].currentLevel = 1;
-        manager.SetCurrentCup(cups[1]);
-        CampaignData.Instance.CampaignBots[2].Score = 15;
-        (manager.Player.Name, manager.Player.Score, manager.Player.Position) = ("Pilot", 12, 2);
+        BuyOffline(ItemDatabase.Instance.ItemData.WingList[0]);
         _levels[1].PBRecord["Single"] = 61.5f;
-        manager.SaveCampaign();
+        CampaignManager.Instance.StartNewCup(0);       // the cup's first race, scored as the race summary does
+        var level = new GameObject("GameManager");     // the level's, not woken: the race itself is another job
+        level.SetActive(false);
+        GameManager.Instance = level.AddComponent<GameManager>();
+        CampaignTests.FinishRace(3, 0, 5, 1, 7, 2, 6, 4);
+        var standings = CampaignManager.Instance.ContestantLeaderboardInfo.Select(c => (c.Name, c.Score, c.Position)).ToList();
 
         StartGame();
-        Assert.Equal(("Pilot", 750, 1234), (SaveManager.GetDisplayName(), SaveManager.GetCredits(), SaveManager.GetEloScore()));
-        Assert.Equal(1, SaveManager.GetVirtualsGoods()["Ship2"]);
-        Assert.Equal(3, SaveManager.LoadAchievementData().NrOfTriggeredTraps);
-
-        manager = CampaignManager.Instance;
-        cups = CampaignData.Instance.CampaignCups;
-        Assert.True(cups[1].IsLocked);                 // the scene's values until the campaign is taken from the save
-        manager.LoadCampaign();
         Host.Frames(10);
-        Assert.Same(cups[1], manager.GetCurrentCup());
-        Assert.Equal((true, false, 1), (cups[0].HasWon, cups[1].IsLocked, cups[1].currentLevel));
-        Assert.Equal(15, CampaignData.Instance.CampaignBots[2].Score);
-        Assert.Equal(("Pilot", 12, 2), (manager.Player.Name, manager.Player.Score, manager.Player.Position));
+        Assert.Equal(("Pilot", 250, 1234), (SaveManager.GetDisplayName(), SaveManager.GetCredits(), SaveManager.GetEloScore()));
+        Assert.Equal(3, SaveManager.LoadAchievementData().NrOfTriggeredTraps);
+        Assert.False(ItemDatabase.Instance.ItemData.WingList[0].locked);
         Assert.Equal(61.5f, _levels[1].PBRecord["Single"]);
+        var manager = CampaignManager.Instance;
+        Assert.Same(CampaignData.Instance.CampaignCups[0], manager.GetCurrentCup());
+        manager.ContinueCup(0);                        // the menu's Continue: the cup's second race, with the standings so far
+        Assert.Same(_levels[1], GameSetupScript.Instance.GetCurrentLevel());
+        Assert.Equal(standings, manager.ContestantLeaderboardInfo.Select(c => (c.Name, c.Score, c.Position)));
         Assert.DoesNotContain(Host.Errors, e => e.StartsWith("Exception"));
+    }
+
+    static void ServerKnowsThePilot()
+    {
+        GSHost.Answer("AuthenticationRequest", Data(("displayName", "Ace"), ("userId", "u-1")));
+        GSHost.Answer("AccountDetailsRequest", Data(("displayName", "Ace"), ("currency1", 2500L), ("currency6", 1200L)));
+    }
+
+    [Fact]
+    public void AnAccountSignedInIsSignedInAgainAtTheNextStart_WithoutOneTheGameStaysOffline()
+    {
+        StartGame();                                   // no account saved: the sign-in at the start is refused
+        Host.RunSeconds(2.1f);
+        Assert.False(GamesparksManager.Instance.IsOnline);
+        Assert.DoesNotContain(GSHost.Sent, s => s.Type == "AccountDetailsRequest" || s.Data.GetString("eventKey") == "CheckConnection");
+
+        ServerKnowsThePilot();
+        GamesparksManager.Instance.AuthenticatePlayer("pilot", "secret");
+
+        StartGame(ServerKnowsThePilot);
+        Host.RunSeconds(2.1f);
+        GSData request = LastSent("AuthenticationRequest");
+        Assert.Equal(("pilot", "secret"), (request.GetString("userName"), request.GetString("password")));
+        Assert.True(GamesparksManager.Instance.IsOnline);
+        Assert.Equal(2500, SaveManager.GetCredits());  // the account's details
+        Assert.Contains(GSHost.Sent, s => s.Data.GetString("eventKey") == "CheckConnection");
+        Assert.Contains(GSHost.Sent, s => s.Data.GetString("eventKey") == "Get_Campaign");   // the server's data
+        Assert.False(Thrown());
     }
 
     [Fact]

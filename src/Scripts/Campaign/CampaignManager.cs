@@ -41,6 +41,7 @@ public class CampaignManager : MonoBehaviour {
     void Start () {
         _currentCup = null;
         GenerateLeaderBoard();
+        LoadCampaign();
     }
 
     void NewCampaign()

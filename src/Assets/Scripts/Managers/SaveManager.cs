@@ -50,6 +50,8 @@ public class SaveManager : MonoBehaviour {
         Debug.Log("[SaveManager] Loading in SaveData");
         _pcUserIdentifier = PCUSerID;
         LoadAll();
+        foreach (var vg in GetVirtualsGoods())
+            ItemDatabase.Instance.UnlockItem(ItemDatabase.Instance.FindVirtualGood(vg.Key));
 
         yield return null;
     }
@@ -533,7 +535,7 @@ public class SaveManager : MonoBehaviour {
     [Serializable]
     public class CampaignDatabaseData
     {
-        public CupInfo CurrentCup;
+        public CupInfo CurrentCup = new CupInfo { currentCup = -1 };
         public CampaignContestant PlayerInfo;
         public List<CupInfo> CupInfos = new List<CupInfo>();
         public List<BotInfo> BotInfos = new List<BotInfo>();

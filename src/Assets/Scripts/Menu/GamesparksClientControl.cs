@@ -137,6 +137,7 @@ public class GamesparksClientControl : MonoBehaviour
         _propereties.Add(" msf.sceneName", "MenuSceneMulit");
 
         _token = "YOUR_ROOM_TOKEN";
+        LoadOnlineAccount();
     }
 
     #region ChallengesMessageHandlers
@@ -675,6 +676,8 @@ public class GamesparksClientControl : MonoBehaviour
         {
             yield return StartCoroutine(GetAccountDetails(userName));
             GamesparksManager.Instance.IsOnline = true;
+            GamesparksManager.Instance.StartCheckConnection();
+            StartCoroutine(GamesparksManager.Instance.LoadGameInfo());
         }
     }
 
@@ -684,14 +687,14 @@ public class GamesparksClientControl : MonoBehaviour
         string password=string.Empty;
 
             
-            if (PlayerPrefs.HasKey("OnlineUserName"))
+            if (SaveManager.GetUserName() != null)
             {
-                username = PlayerPrefs.GetString("OnlineUserName");
+                username = SaveManager.GetUserName();
             }
 
-            if (PlayerPrefs.HasKey("OnlinePassword"))
+            if (SaveManager.GetPassword() != null)
             {
-                password = PlayerPrefs.GetString("OnlinePassword");
+                password = SaveManager.GetPassword();
             }
             Debug.Log("private void LoadOnlineAccount()");
             StartCoroutine(AuthenticateAccount(username, password));
@@ -711,10 +714,10 @@ public class GamesparksClientControl : MonoBehaviour
 
         yield return GamesparksManager.Instance.GetAccountDetails();
 
-        if (GamesparksManager.Instance.Response.Errors != null)
+        if (GamesparksManager.Instance.AccountResponse.Errors != null)
         {
             getDetailsSucces = false;
-            var errors = GamesparksManager.Instance.Response.Errors.GetString("error");
+            var errors = GamesparksManager.Instance.AccountResponse.Errors.GetString("error");
 
             if (errors != null)
             {
@@ -732,7 +735,7 @@ public class GamesparksClientControl : MonoBehaviour
 
         if (getDetailsSucces)
         {
-            AccountDetailsResponse response = (AccountDetailsResponse)GamesparksManager.Instance.Response;
+            AccountDetailsResponse response = (AccountDetailsResponse)GamesparksManager.Instance.AccountResponse;
 
             foreach (var vg in response.VirtualGoods.BaseData)
             {

@@ -542,6 +542,7 @@ public class GamesparksManager : MonoBehaviour
                 SaveManager.SaveUserName(userName);
                 SaveManager.savePlayerID(response.UserId);
                 SaveManager.SavePassword(password);
+                SaveManager.SaveAll();
                 OnlineVersionNumber = response.ScriptData.GetFloat("GameVersion") ?? 0;
             }
             else
