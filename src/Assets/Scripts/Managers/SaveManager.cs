@@ -51,7 +51,9 @@ public class SaveManager : MonoBehaviour {
         _pcUserIdentifier = PCUSerID;
         LoadAll();
         foreach (var vg in GetVirtualsGoods())
+        {
             ItemDatabase.Instance.UnlockItem(ItemDatabase.Instance.FindVirtualGood(vg.Key));
+        }
 
         yield return null;
     }
