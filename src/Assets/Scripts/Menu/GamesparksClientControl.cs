@@ -683,19 +683,10 @@ public class GamesparksClientControl : MonoBehaviour
 
     void LoadOnlineAccount()
     {
-        string username=string.Empty;
-        string password=string.Empty;
+        string username=SaveManager.GetUserName() ?? string.Empty;
+        string password=SaveManager.GetPassword() ?? string.Empty;
 
             
-            if (SaveManager.GetUserName() != null)
-            {
-                username = SaveManager.GetUserName();
-            }
-
-            if (SaveManager.GetPassword() != null)
-            {
-                password = SaveManager.GetPassword();
-            }
             Debug.Log("private void LoadOnlineAccount()");
             StartCoroutine(AuthenticateAccount(username, password));
         
