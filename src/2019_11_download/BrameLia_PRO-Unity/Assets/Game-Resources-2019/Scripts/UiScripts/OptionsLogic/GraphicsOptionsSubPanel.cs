@@ -267,6 +267,8 @@ public class GraphicsOptionsSubPanel : MonoBehaviour
 
 	private void CheckStartSettings()
 	{
+		if (!_StartResolution.Equals(_resolution))
+			_changeResolution = true;
 		if (_startQualityLevel != _qualityLevel)
 		{
 			if (_qualityLevel < _qualityDropDownControl.Count() - 1)
@@ -282,11 +284,12 @@ public class GraphicsOptionsSubPanel : MonoBehaviour
 				_qualityChanged = true;
 				SetUniteractableSubQuality(false);
 			}
-			else
+			else if (_useQualityLevel)
 			{
 				_initialized = false;
 				SetQualityLevelUsage(false);
 				LoadCustomSettings();
+				_initialized = true;
 			}
 			ActivateApplyButton();
 			return;
