@@ -157,6 +157,7 @@ public class ItemDatabase : MonoBehaviour {
         _decalColorList = data.DecalColorList;
         _disolveColorItems = data.DisolveColorItems;
         _glowEdgeItems = data.GlowEdgeItems;
+        ItemData = data;
 
         reader.Close();
     }
