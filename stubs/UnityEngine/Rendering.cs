@@ -94,6 +94,10 @@ namespace UnityEngine
         {
         }
 
+        public void SetReplacementShader(Shader shader, string replacementTag)
+        {
+        }
+
         // perspective projection from the camera's pose, fieldOfView and aspect; z is the distance along the view direction
         public Vector3 WorldToViewportPoint(Vector3 position)
         {

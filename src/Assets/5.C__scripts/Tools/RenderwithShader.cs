@@ -7,7 +7,7 @@ public class RenderwithShader : MonoBehaviour
 
     private void Awake()
     {
-        GetComponent<Camera>().RenderWithShader(_overwriteShader, string.Empty);
+        GetComponent<Camera>().SetReplacementShader(_overwriteShader, string.Empty);
 
     }
 }
