@@ -58,7 +58,7 @@ public class SelectableValueUpdater : MonoBehaviour {
             }
             for (int i = 0; i < _players.Count; i++)
             {
-                if ((int)_players[i].GetAxisRawPrev("UIHorizontal") == 0)
+                if ((int)_players[i].GetAxisRawPrev("UIHorizontal") == 0 || _players[i].GetAxisRaw("UIHorizontal") == 0)
                 {
                     if (_players[i].GetAxisRaw("UIHorizontal") > 0.4 && _hasMoved == false)
                     {
