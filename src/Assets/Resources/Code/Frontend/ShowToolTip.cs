@@ -26,7 +26,7 @@ public class ShowToolTip : MonoBehaviour, IPointerEnterHandler, IPointerExitHand
     private float xOffset = 100f;
     [SerializeField]
     private float yOffset = -50f;
-    private static bool _startExitTimer;
+    private static ShowToolTip _exitingToolTip;
 
     private static float _exitTime;
 
@@ -36,14 +36,14 @@ public class ShowToolTip : MonoBehaviour, IPointerEnterHandler, IPointerExitHand
     {
         _data = eventData;
         _startDisplayTimer = true;
-        _startExitTimer = false;
+        _exitingToolTip = null;
         _exitTime = 0f;
     }
 
     public void OnPointerExit(PointerEventData eventData)
     {
         _startDisplayTimer = false;
-        _startExitTimer = true;
+        _exitingToolTip = this;
         
     }
 
@@ -71,13 +71,13 @@ public class ShowToolTip : MonoBehaviour, IPointerEnterHandler, IPointerExitHand
                 _startDisplayTimer = false;
             }
         }
-        if(_startExitTimer)
+        if(_exitingToolTip == this)
         {
             _exitTime += Time.deltaTime;
             if(_exitTime > _waitToRemoveTime)
             {
                 _toolTipPanel.SetActive(false);
-                _startExitTimer = false;
+                _exitingToolTip = null;
                 _exitTime = 0;
                 _timer = 0;
             }
