@@ -45,6 +45,8 @@ public class ApplyPostProcessingOptions : MonoBehaviour
 
     private void OnsettingsChanged(bool antiAlliasing, bool motionBlur, bool bloom, bool ambient, bool chroma)
 	{
+		if (_profile == null)
+			return;
 		_profile.antialiasing.enabled = !antiAlliasing;
 		_profile.ambientOcclusion.enabled = !ambient;
 		_profile.chromaticAberration.enabled = !chroma;
