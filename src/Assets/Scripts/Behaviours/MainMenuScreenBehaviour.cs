@@ -761,7 +761,8 @@ public class MainMenuScreenBehaviour : MonoBehaviour
 
     public static void ConfigureInteractables(GameObject masterPanel, GameObject subPanel)
     {
-        GameObject[] panels = masterPanel.GetComponentsInChildren<GameObject>();
+        List<GameObject> panels = new List<GameObject>();
+        foreach (Transform child in masterPanel.transform) panels.Add(child.gameObject);
 
         foreach (GameObject sub in panels)
         {
