@@ -42,13 +42,18 @@ public class PlaySoundClipOnTrigger : MonoBehaviour
 
                 if ( velocitytnorm > _minimumVelocityPercentage )
                 {
-                    _pitch *= velocitytnorm;
-                    AudioManager.Instance.PlaySFXClip( true, _clip, _pitch, _clipVolume );
+                    float pitch = _pitch * velocitytnorm;
+                    AudioManager.Instance.PlaySFXClip( true, _clip, pitch, _clipVolume );
                 }
             }
             // Player 2
             else
             {
+                if ( _player2Obj == null )
+                {
+                    _player2Obj = ObjectManager.Instance.GetPlayerShip( player.PlayerNumber );
+                }
+
                 if ( _player2Obj != null )
                 {
                     VehicleBehaviour vehicle = _player2Obj.GetComponent<VehicleBehaviour>();
@@ -56,8 +61,8 @@ public class PlaySoundClipOnTrigger : MonoBehaviour
 
                     if ( velocitytnorm > _minimumVelocityPercentage )
                     {
-                        _pitch *= velocitytnorm;
-                        AudioManager.Instance.PlaySFXClip( false, _clip, _pitch, _clipVolume );
+                        float pitch = _pitch * velocitytnorm;
+                        AudioManager.Instance.PlaySFXClip( false, _clip, pitch, _clipVolume );
                     }
                 }
             }
