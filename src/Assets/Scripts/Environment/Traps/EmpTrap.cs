@@ -56,7 +56,7 @@ public class EmpTrap : AbstractTrap
 
         StartCoroutine(LerpScale(Vector3.one * endScale, Vector3.zero));
 
-        _timerEffect = 0;
+        float timerEffect = 0;
 
         if (PsOnTriggerEnter != null)
         {
@@ -64,7 +64,7 @@ public class EmpTrap : AbstractTrap
         }
 
         //Timing
-        while (_timerEffect < _activeTime)
+        while (timerEffect < _activeTime)
         {
             if (GameManager.Instance.GameIsPaused)
             {
@@ -72,10 +72,10 @@ public class EmpTrap : AbstractTrap
                 continue;
             }
 
-            _timerEffect += Time.deltaTime;
-            float value = _timerEffect / _activeTime;
+            timerEffect += Time.deltaTime;
+            float value = timerEffect / _activeTime;
 
-            vehicleControl.OverwriteBreakingPercentage(Mathf.Lerp(0, 1, CurveEffect.Evaluate(_timerEffect / _activeTime)));
+            vehicleControl.OverwriteBreakingPercentage(Mathf.Lerp(0, 1, CurveEffect.Evaluate(timerEffect / _activeTime)));
 
             yield return null;
         }
