@@ -38,7 +38,7 @@ public class GhostTimeSaver : MonoBehaviour{
             }
         }
         if (_isKeepingTime && ((GameManager.Instance.GameOver)||(ObjectManager.Instance.RaceTrackManager.GetLaps(0) > (NrofLaps)))) {
-            if (!_HasWritenAway) {
+            if (!_HasWritenAway && _timePointListClass.TimePoints.Count > 0) {
                 NrofLaps++;
                 GhostTimePoint ghostTimePoint = new GhostTimePoint();
                 ghostTimePoint.Position = _timePointListClass.TimePoints[0].Position;
