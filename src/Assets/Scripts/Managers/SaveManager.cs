@@ -82,7 +82,7 @@ public class SaveManager : MonoBehaviour {
             GamesparksManager.Instance.SetTimeStamp();
         }
             BinaryFormatter bf = new BinaryFormatter();
-            FileStream file = File.OpenWrite(Path.Combine(Application.persistentDataPath, DataFile + _pcUserIdentifier + ".dat"));
+            FileStream file = File.Open(Path.Combine(Application.persistentDataPath, DataFile + _pcUserIdentifier + ".dat"), FileMode.Create);
             DESCryptoServiceProvider cryptic = new DESCryptoServiceProvider();
             cryptic.Key = UTF8Encoding.UTF8.GetBytes(Key);
             cryptic.IV = UTF8Encoding.UTF8.GetBytes(Key);
