@@ -188,6 +188,7 @@ public class MenuBehaviour : MonoBehaviour
                 if (GameManager.Instance.GameOver == false && GameManager.Instance.GameIsStarted == true)
                 {
                     GameManager.Instance.GameIsPaused = true;
+                    GameManager.Instance.PauzeTheGameTrigger = false;
 
                     if (GameSetupScript.Instance.OnlineMode == true)
                     {
@@ -699,8 +700,9 @@ public class MenuBehaviour : MonoBehaviour
         else if (GameManager.Instance.GameIsPaused == true || GameManager.Instance.GameIsPausedOnline == true )
         {
             Debug.LogError("Game is paused local : " + GameManager.Instance.GameIsPaused + "Game is paused online " + GameManager.Instance.GameIsPausedOnline);
-            _pauseMenu.SetActive(true);
-            GameObject startbutton = GameObject.Find("Resume");
+            _pauseMenu.SetActive(!GameSetupScript.Instance.OnlineMode);
+            _onlinePauseMenu.SetActive(GameSetupScript.Instance.OnlineMode);
+            GameObject startbutton = GameObject.Find(GameSetupScript.Instance.OnlineMode ? "OnlineResume" : "Resume");
             startbutton.GetComponent<Button>().Select();
         }
 
