@@ -33,6 +33,11 @@ public class OnlineSummary : MonoBehaviour
     [SerializeField] private Transform _statParent;
     private UnityEngine.Coroutine _currentCoroutine;
 
+    private void OnDisable()
+    {
+        _currentCoroutine = null;
+    }
+
 
 
     public void GeneratedSummary()
