@@ -4,6 +4,7 @@ public class TriggerState : MonoBehaviour
 {
     // tells whether the collider is currently touching a Environment
     public bool TouchingWall;
+    private int _wallCount;
     
     /// <summary>
     /// Made for triggers. If the hit is a wall this object will flip TouchingWall
@@ -14,6 +15,7 @@ public class TriggerState : MonoBehaviour
     {        
         if (!hit.transform.CompareTag("Environment"))
             return;
+        _wallCount++;
         TouchingWall = true;
     }
 
@@ -23,7 +25,10 @@ public class TriggerState : MonoBehaviour
     /// <param name="hit">the object the collider hit</param>
     private void OnTriggerExit(Collider hit)
     {
-        TouchingWall = false;
+        if (!hit.transform.CompareTag("Environment"))
+            return;
+        _wallCount = Mathf.Max(0, _wallCount - 1);
+        TouchingWall = _wallCount > 0;
     }
 
 }
