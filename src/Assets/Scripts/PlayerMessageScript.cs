@@ -605,6 +605,7 @@ public partial class PlayerMessageScript : MonoBehaviour
     public static void NetworkLoseMessage()
     {
         DisplayMessages displayMessage = new DisplayMessages();
+        displayMessage.Message = _raceLoseMessage;
         displayMessage.PlayerNumber = 1;
         displayMessage.Timer = 0f;
 
@@ -770,6 +771,7 @@ public partial class PlayerMessageScript : MonoBehaviour
         InitialiseArrays();
         if (GameManager.Instance.IsControlledPlayer(playerID))
         {
+            _bestDistanceList[playerID].GetComponent<I2.Loc.Localize>().OnLocalize(true);
             _bestDistanceList[playerID].text = string.Format(_bestDistanceList[playerID].text, BestDistanceValue);
         }
     }
