@@ -18,6 +18,7 @@ public class SpaceProjectile : MonoBehaviour
     private Rigidbody rgd;
     private MeshRenderer meshRend;
     private Collider col;
+    private bool _exploded = false;
 
     // Start is called before the first frame update
     void Start() {
@@ -39,6 +40,12 @@ public class SpaceProjectile : MonoBehaviour
     }
 
     public void Explode() {
+        if (_exploded)
+        {
+            return;
+        }
+        _exploded = true;
+
         rgd = GetComponent<Rigidbody>();
         meshRend = GetComponent<MeshRenderer>();
         col = GetComponent<Collider>();
