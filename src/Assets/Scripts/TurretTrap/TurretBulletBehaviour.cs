@@ -140,7 +140,10 @@ public class TurretBulletBehaviour : MonoBehaviour
                         tempv.SlowHit();
 
                         other.transform.GetComponent<VehicleVisuals>().TriggerExplosion();
-                        _turrent.TrapHitPlayer(tempv.GetPLayerID());
+                        if (_turrent != null)
+                        {
+                            _turrent.TrapHitPlayer(tempv.GetPLayerID());
+                        }
 
                     }
 
