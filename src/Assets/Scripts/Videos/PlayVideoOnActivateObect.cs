@@ -10,6 +10,11 @@ public class PlayVideoOnActivateObject : MonoBehaviour
         GetComponent<VideoPlayer>().Play();
     }
 
+    void OnEnable()
+    {
+        GetComponent<VideoPlayer>().Play();
+    }
+
     void OnDisable()
     {
         GetComponent<VideoPlayer>().Stop();
