@@ -94,7 +94,7 @@ public class NameTagTracking : MonoBehaviour
         }
 
         int trackindex = _raceTrackManager.GetPlayerIndexInfront(_playerNumber);
-        trackindex = _trackedPLayerID;
+        _trackedPLayerID = trackindex;
 
         if (_cam != null && trackindex >= 0 && trackindex < GameManager.Instance.TotalNumberOfPlayers && trackindex != _playerNumber && Mathf.Abs(_raceTrackManager.GetRelativeDistancePercentage(trackindex,_playerNumber)) < _minDistancePerc && ObjectManager.Instance.AllPlayerShips[trackindex].GetComponent<PlayerCollision>().Alive)
         {
