@@ -141,13 +141,19 @@ public partial class TournamentSelection : MonoBehaviour
 
             if (!_TournamentDataList[previousCupNr].IsLocked)
             {
-                if (_TournamentDataList[previousCupNr].HasWon)
+                if (_TournamentDataList[previousCupNr].HasWon && _TournamentDataList[_currentTournament].CupEntryFee <= SaveManager.GetCredits())
                 {
                     _TournamentDataList[_currentTournament].IsLocked = false;
-                    GamesparksManager.Instance.AddCurrency(-_TournamentDataList[_currentTournament].CupEntryFee);
+                    if (GamesparksManager.Instance.IsOnline)
+                    {
+                        GamesparksManager.Instance.AddCurrency(-_TournamentDataList[_currentTournament].CupEntryFee);
+                    }
+                    else
+                    {
+                        SaveManager.SaveCredits(SaveManager.GetCredits() - _TournamentDataList[_currentTournament].CupEntryFee);
+                        PlayerDetailsCanvas.Instance.Credits = SaveManager.GetCredits();
+                    }
                     CampaignManager.Instance.SaveCampaign();
-                    SaveManager.SaveCredits(SaveManager.GetCredits() - _TournamentDataList[_currentTournament].CupEntryFee);
-                    PlayerDetailsCanvas.Instance.Credits = SaveManager.GetCredits();
                     SetLocked(false);
                 }
             }
