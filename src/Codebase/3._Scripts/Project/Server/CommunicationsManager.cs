@@ -69,7 +69,7 @@ public class GamesparksManager : MonoBehaviour
     IEnumerator CheckConnection()
     {
         yield return new WaitForSeconds(2f);
-        Response = null;
+        ConnectionResponse = null;
         new LogEventRequest().SetEventKey("CheckConnection").Send((response) =>
         {
             ConnectionResponse = response;
@@ -663,7 +663,7 @@ public class GamesparksManager : MonoBehaviour
     public IEnumerator GetAccountDetails()
     {
         Debug.LogError("GetAccountDetails auth " + GS.Authenticated);
-        Response = null;
+        AccountResponse = null;
         new AccountDetailsRequest().SetDurable(false).Send((response) =>
         {
             AccountResponse = response;
