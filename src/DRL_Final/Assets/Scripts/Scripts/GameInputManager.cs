@@ -40,7 +40,7 @@ public class GameInputManager : MonoBehaviour{
         ReInput.ControllerConnectedEvent += OnControllerConnected;
         ReInput.ControllerDisconnectedEvent += OnControllerDisconnected;
 
-        for (int i = 0; i < 3; i++){
+        for (int i = 0; i < 4; i++){
             _disconnectMessages.Add(null);}
         
         UpdateControllers();
