@@ -23,6 +23,8 @@ public class InvitationPanel : MonoBehaviour
     Button _declineChallenge;
 
     public static int InvitePanels = 0;
+    static int _nextPanelID = 0;
+    static List<int> _openPanelIDs = new List<int>();
     I2.Loc.Localize LocalizeText;
     bool _isHidden;
     int _panelID;
@@ -31,7 +33,8 @@ public class InvitationPanel : MonoBehaviour
     void Awake()
     {
         InvitePanels++;
-        _panelID = InvitePanels;
+        _panelID = ++_nextPanelID;
+        _openPanelIDs.Add(_panelID);
         GameSetupScript.Instance.DisableEditButton = true;
         GameSetupScript.Instance.DisablePrevieuwButton = true;
         _player = ReInput.players.GetPlayer(0);
@@ -67,7 +70,7 @@ public class InvitationPanel : MonoBehaviour
 
     void Update()
     {
-        if (_panelID == InvitePanels)
+        if (_panelID == _openPanelIDs[_openPanelIDs.Count - 1])
         {
             if (_player.GetButtonDown("UIEdit"))
             {
@@ -97,6 +100,7 @@ public class InvitationPanel : MonoBehaviour
     void OnDestroy()
     {
         InvitePanels--;
+        _openPanelIDs.Remove(_panelID);
         if (InvitePanels == 0)
         {
             if (!GameSetupScript.Instance.PlayOnline)
