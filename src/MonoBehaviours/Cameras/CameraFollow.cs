@@ -213,7 +213,8 @@ public partial class CameraFollow : MonoBehaviour
         }
         if (_camDisabled && !_onlyMovementMode)
         {
-            _UICamera.enabled = false;
+            if (_UICamera != null)
+                _UICamera.enabled = false;
             _cam.enabled = false;
         }
         float[] distances = new float[32];
@@ -485,7 +486,7 @@ public partial class CameraFollow : MonoBehaviour
         if (Player != null)
         {
             _playerID = Player.GetComponentInParent<PlayerID>().PlayerNumber;
-            _player = Rewired.ReInput.players.GetPlayer(_playerID);
+            _player = Rewired.ReInput.players.GetPlayer(GameSetupScript.Instance.OnlineMode ? 0 : _playerID);
             _carPhysics = Player.GetComponent<Rigidbody>();
             _targetVehicleBehaviour = Player.GetComponent<VehicleBehaviour>();
             _maxPlayerSpeed = _targetVehicleBehaviour.GetTerminalVelocity();
