@@ -112,6 +112,7 @@ public class PostProcessSetup : MonoBehaviour
             Debug.LogError(" No Profiles added in the PostprocessSetup on main camera!");
             HardResetPostProcessingProfiles();
             FillProfiles();
+            _postProcessBehaviours = ObjectManager.Instance.PPBehaviours;
         }
         else
         {
