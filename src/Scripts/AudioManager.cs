@@ -1054,8 +1054,8 @@ public class AudioManager : MonoBehaviour
 
     public void ResetSFXPitches()
     {
-        _leftSFXPlayer.pitch = DEFAULTPITCHVOLUME;
-        _rightSFXPlayer.pitch = DEFAULTPITCHVOLUME;
+        if (_leftSFXPlayer != null) { _leftSFXPlayer.pitch = DEFAULTPITCHVOLUME; }
+        if (_rightSFXPlayer != null) { _rightSFXPlayer.pitch = DEFAULTPITCHVOLUME; }
     }
 
     public string GetSongName()
