@@ -98,6 +98,7 @@ public class CampaignDatabase : MonoBehaviour
         if(data == null)
         {
             Debug.LogError("[CampaignDatabase|TakeValue data==null");
+            return;
         }
         StartCoroutine(TakeCampaignCupsValue(data.CupInfos));
         StartCoroutine(TakeCampaignBotsValue(data.BotInfos));
