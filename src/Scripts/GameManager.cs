@@ -1421,6 +1421,6 @@ public class GameManager : MonoBehaviour
 
     public void UpdateNamesOnlineRace(int playerID, string playerName)
     {
-        ObjectManager.Instance.AllPlayers[playerID].GetComponent<PlayerObjectConfiguration>().name = playerName;
+        ObjectManager.Instance.AllPlayers[playerID].GetComponent<PlayerObjectConfiguration>()._name = playerName;
     }
 }
