@@ -955,10 +955,9 @@ public partial class GameSparksMessages : MonoBehaviour
         TimeStampRoutineStop = true;
 
         {
-            _clientConntrol.DisconnectFromGame();
-
             playersLost.Clear();
             _listOfPLayersDataReceived.Clear();
+            _nrPlayerInfoReceived = 0;
             _gameEndedForSummary = false;
             _EloIsIn = false;
             for (int i = 0; i < _peerIDListInPLayerIDOrder.Length; i++)
@@ -968,6 +967,7 @@ public partial class GameSparksMessages : MonoBehaviour
 
             if (disconnect)
             {
+                _clientConntrol.DisconnectFromGame();
                 GameSetupScript.Instance.OnlineMode = false;
                 _rtSession.Disconnect();
                 GameSetupScript.Instance.PlayerInfos.Clear();
@@ -1421,7 +1421,7 @@ public partial class GameSparksMessages : MonoBehaviour
     {
         if (!_startCountdown)
         {
-            _startCountdownTimer = Mathf.Clamp(((0.5f - (float)latency / 100)), 0.01f, 1f);
+            _startCountdownTimer = Mathf.Clamp(((0.5f - (float)latency / 1000)), 0.01f, 1f);
             _startCountdown = true;
             Debug.Log("TriggerCountdown in: " + _startCountdownTimer);
         }
