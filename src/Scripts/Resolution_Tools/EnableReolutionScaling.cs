@@ -26,7 +26,7 @@ public class EnableReolutionScaling : MonoBehaviour
         _mainTextureTorRender.width = _ResolutionX;
         _mainTextureTorRender.height = _ResolutionY;
 
-        if (ReduceResolution = true)
+        if (ReduceResolution == true)
         {
             gameObject.SetActive(true);
         }
