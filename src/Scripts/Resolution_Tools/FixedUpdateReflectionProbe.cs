@@ -10,7 +10,7 @@ public class FixedUpdateReflectionProbe : MonoBehaviour
 		
 	}
 	
-	void fixedUpdate () {
+	void FixedUpdate () {
         if (_probe != null)
             _probe.RenderProbe();
 	}
