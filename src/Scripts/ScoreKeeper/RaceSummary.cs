@@ -243,7 +243,7 @@ public class RaceSummary : MonoBehaviour
 
             if (player.HasFinishRace || (player.PlayerName == _playerName) ||
                 (GameManager.Instance.CurrentGameMode == GameManager.GameMode.Tournament &&
-                 !player.CurrentBestLapTime.Equals(string.Empty)))
+                 !string.IsNullOrEmpty(player.CurrentBestLapTime)))
             {
                 panel.TracktimeText.text = player.TotalTime;
             }
