@@ -11,6 +11,7 @@ public class MissileWarning : MonoBehaviour
 
     void Start()
     {
+        _blending = GetComponent<Image>();
         _player = GameObject.Find(playerNumber == 1 ? "Player1" : "Player2");
         if(_player != null)
             _vis = _player.GetComponent<VehicleVisuals>();
