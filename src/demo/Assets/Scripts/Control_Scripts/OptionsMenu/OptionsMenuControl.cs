@@ -76,6 +76,9 @@ public class OptionsMenuControl : MonoBehaviour
     // Use this for initialization
     void Start()
     {
+        _musicVol = PlayerPrefs.GetFloat("MusicSetting", _musicVol);
+        _sfxVol = PlayerPrefs.GetFloat("SFXSetting", _sfxVol);
+
         _vSync = QualitySettings.vSyncCount;
 
         _textureQuality = QualitySettings.masterTextureLimit;
