@@ -420,6 +420,7 @@ public class GameConfigurationOptions : MonoBehaviour
             }
         }
 
+        _currentPlayers.text = _players.ToString();
         SavePlayers(_raceType);
 
         if (_raceType == GameManager.RaceType.Training)
