@@ -24,7 +24,7 @@ public class InputFieldNavigation : MonoBehaviour
 
             for (int i = 0; i < _players.Count; i++)
             {
-                if ((int)_players[i].GetAxisRawPrev("UIHorizontal") == 0 && (int)_players[i].GetAxisRawPrev("UIVertical") == 0)
+                if (((int)_players[i].GetAxisRawPrev("UIHorizontal") == 0 && (int)_players[i].GetAxisRawPrev("UIVertical") == 0) || (_players[i].GetAxisRaw("UIHorizontal") == 0 && _players[i].GetAxisRaw("UIVertical") == 0))
                 {
                     _nav = gameObject.GetComponent<Selectable>().navigation;
                     if (_players[i].GetAxisRaw("UIHorizontal") > 0.4f && _hasMoved == false)
