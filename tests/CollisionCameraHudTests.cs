@@ -323,6 +323,8 @@ public class CollisionCameraHudTests : WorldTest, System.IDisposable
         Assert.False(GameManager.Instance.GameIsPaused || panel.activeSelf || hint.activeSelf);
         video.gameObject.SetActive(false);
         Assert.False(video.isPlaying);
+        video.gameObject.SetActive(true);
+        Assert.True(video.isPlaying);
         PlayerMessageScript.EnableTutorial = false;
         RaceLevel.NoExceptions("GameManager.StartSequence");
     }

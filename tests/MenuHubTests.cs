@@ -387,6 +387,8 @@ public class MenuHubTests : WorldTest
             tipLocalize = tipText.gameObject.AddComponent<Localize>();
             var tip = NewButton("BoostItem").gameObject.AddComponent<ShowToolTip>();
             Host.SetField(tip, "_toolTipPanel", tipPanel); Host.SetField(tip, "_toolTipTextObject", tipText); Host.SetField(tip, "_toolTipText", "Tip_Boost");
+            var nextTip = NewButton("ShieldItem").gameObject.AddComponent<ShowToolTip>();
+            Host.SetField(nextTip, "_toolTipPanel", tipPanel); Host.SetField(nextTip, "_toolTipTextObject", tipText); Host.SetField(nextTip, "_toolTipText", "Tip_Shield");
             flash = NewButton("ShipButton"); flash.gameObject.AddComponent<Image>(); flash.gameObject.AddComponent<ShipUIButtonBehaviour>();
             new GameObject("HideMouse").AddComponent<HideMouse>();
             returnButton = NewButton("ReturnButton"); returnButton.gameObject.AddComponent<ReturnToActiveButton>();
@@ -434,11 +436,16 @@ public class MenuHubTests : WorldTest
         valueButton.Select(); Host.Frames(1);
         Stick(0.5f); Stick(0f);
         Assert.Equal(1, increased);
+        Stick(1f); Stick(0f); Stick(1f); Stick(0f);   // a d-pad's full presses count each time too
+        Assert.Equal(3, increased);
 
         // an input field passes the stick on once the stick was released on it
         field.Select(); Host.Frames(1);
         Stick(0.5f); Assert.Equal(field.gameObject, m.Events.currentSelectedGameObject);
         Stick(0f); Stick(0.5f); Stick(0f);
+        Assert.Equal(fieldRight.gameObject, m.Events.currentSelectedGameObject);
+        field.Select(); Host.Frames(1);
+        Stick(1f); Stick(0f); Stick(1f);                // and so does a d-pad's
         Assert.Equal(fieldRight.gameObject, m.Events.currentSelectedGameObject);
 
         item.Select();
@@ -452,7 +459,15 @@ public class MenuHubTests : WorldTest
         Assert.True(tipPanel.activeSelf);
         Assert.Equal("Tip_Boost", tipLocalize.Term);
         tipper.OnPointerExit(new PointerEventData(m.Events));
+        var nextTipper = GameObject.Find("ShieldItem").GetComponent<ShowToolTip>();
+        nextTipper.OnPointerEnter(new PointerEventData(m.Events));   // on to the next item: its tip shows at once and stays
         Host.RunSeconds(2.1f);
+        Assert.True(tipPanel.activeSelf);
+        Assert.Equal("Tip_Shield", tipLocalize.Term);
+        nextTipper.OnPointerExit(new PointerEventData(m.Events));
+        Host.RunSeconds(1.5f);
+        Assert.True(tipPanel.activeSelf);
+        Host.RunSeconds(0.6f);
         Assert.False(tipPanel.activeSelf);
 
         var ship = flash.GetComponent<ShipUIButtonBehaviour>();

@@ -271,6 +271,32 @@ public class OptionsTests : WorldTest
     }
 
     [Fact]
+    public void CustomEditsKeepTheirValuesAndAResolutionChangedWithTheQualityIsConfirmed()
+    {
+        var o = BuildOptions();
+        o.Selection.ClickOptionsButton((int)OptionsMenuSubpanelSelection.OptionButtons.Video);
+
+        Drop(Row(o.Video, "Quality")).value = 6;      // "Custom", with no custom values saved yet
+        o.Graphics.ApplyGraphicsSettings();
+        Drop(Row(o.Video, "Shadows")).value = 1;      // a later edit still counts
+        Assert.True(o.ApplyButton.interactable);
+        o.Graphics.ApplyGraphicsSettings();
+        Assert.Equal(1, PlayerPrefs.GetInt("ShadowQuality"));
+
+        Drop(Row(o.Video, "Quality")).value = 1;      // back to a quality level...
+        o.Graphics.ApplyGraphicsSettings();
+        Drop(Row(o.Video, "Textures")).value = 3;     // ...then two edits: the first makes it "Custom", the second keeps both
+        Drop(Row(o.Video, "Shadows")).value = 2;
+        Assert.Equal((3, 2), (Drop(Row(o.Video, "Textures")).value, Drop(Row(o.Video, "Shadows")).value));
+
+        Drop(Row(o.Video, "Resolution")).value = 0;   // with the quality changed, a new resolution still asks to be kept
+        o.Graphics.ApplyGraphicsSettings();
+        Assert.Equal(1280, Screen.width);
+        Assert.True(o.ConfirmPanel.activeSelf);
+        NoExceptions();
+    }
+
+    [Fact]
     public void SoundVolumesReachTheBusesAndTheMusicAndAreSaved()
     {
         var o = BuildOptions();

@@ -189,6 +189,11 @@ public class RaceSetupTests : WorldTest
         OpenMenu();                                          // the saved panels are rebuilt under the hidden settings panel
         Assert.Equal(("/", "4"), (Host.GetField<TextMeshProUGUI>(_config, "_currentLapsText").text, Host.GetField<TextMeshProUGUI>(_config, "_currentPlayers").text));
         Assert.Equal((3, 1, 3), (setup.Laps, setup.NumberOfPlayers, setup.Bots));
+
+        _config.ClickNextRaceType();                         // DeathRace -> Training: one player, no count shown
+        Assert.Equal("/", Host.GetField<TextMeshProUGUI>(_config, "_currentPlayers").text);
+        _config.ClickNextRaceType();                         // -> Countdown, one player again: the count is shown
+        Assert.Equal("1", Host.GetField<TextMeshProUGUI>(_config, "_currentPlayers").text);
         Assert.DoesNotContain(Host.Errors, e => e.StartsWith("Exception"));
     }
 }

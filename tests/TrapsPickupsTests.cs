@@ -293,6 +293,53 @@ public class TrapsPickupsTests : WorldTest, IDisposable
         Assert.Empty(Exceptions);
     }
 
+    // a space cannon's shot explodes once: the ship it lands beside is damaged once, however long the projectile touches it
+    [Fact]
+    public void ASpaceCannonShotDamagesTheShipItHitsOnce()
+    {
+        SpaceCannonsTrap trap = null;
+        GameObject target = null;
+        StartRace(() =>
+        {
+            trap = Trap<SpaceCannonsTrap>("SpaceCannons", 0.3f);
+            var go = Child(trap.gameObject, "Cannon");
+            go.AddComponent<BeamParam>();
+            var prefabs = Child(trap.gameObject, "Prefabs");
+            prefabs.SetActive(false);
+            var projectile = Child(prefabs, "Projectile");
+            projectile.AddComponent<Rigidbody>();
+            projectile.AddComponent<MeshRenderer>();
+            projectile.AddComponent<SphereCollider>();
+            Add<SpaceProjectile>(projectile, 0);
+            var shot = Child(prefabs, "Shot");
+            shot.AddComponent<BeamParam>();
+            var cannon = go.AddComponent<SpaceCannon>();
+            Host.SetField(cannon, "_spaceProjectile", projectile);
+            cannon.Shot1 = shot;
+            Fill(cannon, 1);
+            target = Host.GetField<GameObject>(cannon, "_targetPositionObj");
+            Host.SetField(trap, "_cannons", new[] { cannon });
+        });
+        LineUp();
+        target.transform.SetParent(ObjectManager.Instance.AllPlayerShips[1].transform, false);   // it aims 4 m ahead of racer 1
+        target.transform.localPosition = new Vector3(0, 0, 4);
+        Assert.Equal(trap.GetCost(), trap.Trigger(0, false));
+        SpaceProjectile shell = null;
+        for (int i = 0; i < 300 && shell == null; i++)   // the shot lands after its second and a half: the projectile explodes there
+        {
+            _race.Frame();
+            shell = UnityEngine.Object.FindObjectsOfType<SpaceProjectile>().FirstOrDefault(p => p.gameObject.activeInHierarchy);
+        }
+        var hit = ObjectManager.Instance.AllPlayerShips[1].GetComponent<PlayerCollision>();
+        float health = Host.GetField<float>(hit, "Health");
+        Assert.InRange(health, 0.1f, 0.9f);
+        Host.Send(shell.gameObject, "OnCollisionEnter", new Collision(ShipCollider(1)));
+        Host.Send(shell.gameObject, "OnCollisionStay", new Collision(ShipCollider(1)));
+        Assert.Equal(health, Host.GetField<float>(hit, "Health"));
+        Assert.True(hit.Alive);
+        Assert.Empty(Exceptions);
+    }
+
     // every trap class of the game, as a level holds it, fired by racer 0: it spends his pickups, fires once, runs without errors
     [Fact]
     public void EveryTrapClassFiresAtItsTargetWithoutErrors()
