@@ -1,4 +1,4 @@
-// Job: the campaign — choose a cup, pay its fee, race it, score per place, standings, prize and next cup (issue 8).
+// Job: the campaign — choose a cup, pay its fee, race it, score per place, standings, prize and next cup.
 using System.Collections.Generic;
 using System.Linq;
 using I2.Loc;

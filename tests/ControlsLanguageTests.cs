@@ -1,4 +1,4 @@
-// Jobs: controls, controllers and the game's language (issue 12): joysticks assigned and shown, keyboard layout/vibration, I2 language.
+// Jobs: controls, controllers and the game's language: joysticks assigned and shown, keyboard layout/vibration, I2 language.
 using System;
 using System.IO;
 using System.Linq;

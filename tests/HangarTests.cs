@@ -1,4 +1,4 @@
-// Job: the hangar (issue 10): customise the ship's parts and colours, saved per ship; buy locked items.
+// Job: the hangar: customise the ship's parts and colours, saved per ship; buy locked items.
 using System.Linq;
 using I2.Loc;
 using StandIn;

@@ -1,4 +1,4 @@
-// Jobs: the race messages on each player's HUD (issue 21, PlayerMessageScript) and the in-race controller-disconnect message (issue 12, GameInputManager).
+// Jobs: the race messages on each player's HUD (PlayerMessageScript) and the in-race controller-disconnect message (GameInputManager).
 using System;
 using System.Reflection;
 using Rewired;

@@ -1,4 +1,4 @@
-// Job: set up a quick race in the menu (level, race type, laps, players) and start it through the loading screen (issue 7).
+// Job: set up a quick race in the menu (level, race type, laps, players) and start it through the loading screen.
 using System.Collections.Generic;
 using System.Linq;
 using I2.Loc;

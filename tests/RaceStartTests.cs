@@ -1,4 +1,4 @@
-// Job: a race starts (issue 13): the level scene loads, players are spawned and set up, the level comes in, intro and countdown.
+// Job: a race starts: the level scene loads, players are spawned and set up, the level comes in, intro and countdown.
 using System;
 using System.Collections.Generic;
 using System.Linq;

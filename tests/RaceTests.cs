@@ -1,4 +1,4 @@
-// Job: the race itself (issue 14): laps, places and finish in the race types, the summary, the pause menu.
+// Job: the race itself: laps, places and finish in the race types, the summary, the pause menu.
 using System.Linq;
 using System.Reflection;
 using System.Threading;

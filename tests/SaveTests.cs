@@ -1,5 +1,5 @@
-// Job: the encrypted save file (player details, achievements, campaign) loaded at the game's start and written back (issue 9);
-// what the game saved comes back at its next start: the campaign, the bought hangar items, the online account (issue 30).
+// Job: the encrypted save file (player details, achievements, campaign) loaded at the game's start and written back;
+// what the game saved comes back at its next start: the campaign, the bought hangar items, the online account.
 using System;
 using System.Collections.Generic;
 using System.IO;

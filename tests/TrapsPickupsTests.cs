@@ -1,4 +1,4 @@
-// Jobs: traps and pickups (J1-J18, J20 of gaps/jobs-traps.md): a ship collects pickups, a racer fires track traps at his target.
+// Jobs: traps and pickups: a ship collects pickups, a racer fires track traps at his target.
 using System;
 using System.Collections.Generic;
 using System.Linq;
