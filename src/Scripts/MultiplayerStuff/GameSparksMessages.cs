@@ -247,14 +247,14 @@ public partial class GameSparksMessages : MonoBehaviour
     // for developing and debugging purposes only
     public void DebugApplyOffset(float timeStep)
     {
-        Transform row = ObjectManager.Instance.AllPlayerShips[_playerIndex].transform;
+        Transform shipTransform = ObjectManager.Instance.AllPlayerShips[_playerIndex].transform;
 
         Dreamteck.Splines.SplineResult trackResult = ObjectManager.Instance.RaceTrackManager.GetPlayerTrackPercentageSplineresult(_playerIndex);
 
-        Vector3 offsets = row.position;
-        offsets.x = Vector3.Dot(row.position - trackResult.position, trackResult.direction.normalized);
-        offsets.y = Vector3.Dot(row.position - trackResult.position, trackResult.normal.normalized);
-        offsets.z = Vector3.Dot(row.position - trackResult.position, Vector3.Cross(trackResult.direction, trackResult.normal).normalized);
+        Vector3 offsets = shipTransform.position;
+        offsets.x = Vector3.Dot(shipTransform.position - trackResult.position, trackResult.direction.normalized);
+        offsets.y = Vector3.Dot(shipTransform.position - trackResult.position, trackResult.normal.normalized);
+        offsets.z = Vector3.Dot(shipTransform.position - trackResult.position, Vector3.Cross(trackResult.direction, trackResult.normal).normalized);
 
         float trackPercent = ObjectManager.Instance.RaceTrackManager.GetPlayerTrackPercentage(_playerIndex);
         float relativeForward = ObjectManager.Instance.AllPlayerVehicleBehaviour[_playerIndex].GetSpeed();
@@ -262,7 +262,7 @@ public partial class GameSparksMessages : MonoBehaviour
         _lastFrameIndex = (_lastFrameIndex + 1) % _nrOfFramesToCheck;
         _currentTimeStamp += timeStep;
 
-        MssSendLocalPlayerPositions(row.position, row.rotation, _currentTimeStamp);
+        MssSendLocalPlayerPositions(shipTransform.position, shipTransform.rotation, _currentTimeStamp);
 
         if (!UseCorrection)
         { return; }
@@ -271,8 +271,8 @@ public partial class GameSparksMessages : MonoBehaviour
 
     public void SetAIPosition(int AIIndex)
     {
-        Transform row = ObjectManager.Instance.AllPlayerShips[AIIndex].transform;
-        MssSendAIPlayerPositions(AIIndex, row.position, row.rotation, _currentTimeStamp);
+        Transform shipTransform = ObjectManager.Instance.AllPlayerShips[AIIndex].transform;
+        MssSendAIPlayerPositions(AIIndex, shipTransform.position, shipTransform.rotation, _currentTimeStamp);
     }
 
     //called by Start, OnSceneWasChanged and StartNextRace
@@ -460,15 +460,15 @@ public partial class GameSparksMessages : MonoBehaviour
                 break;
 
             case 136:
-                int index1 = _packet.Data.GetInt(1) == null ? 0 : (int)_packet.Data.GetInt(1);
-                int DNRinTotal = _packet.Data.GetInt(2) == null ? 0 : (int)_packet.Data.GetInt(2);
-                int total = _packet.Data.GetInt(3) == null ? 0 : (int)_packet.Data.GetInt(3);
-                int index2 = _packet.Data.GetInt(4) == null ? 0 : (int)_packet.Data.GetInt(4);
-                int DNRinTotal2 = _packet.Data.GetInt(5) == null ? 0 : (int)_packet.Data.GetInt(5);
-                int total2 = _packet.Data.GetInt(6) == null ? 0 : (int)_packet.Data.GetInt(6);
+                int finishPlayerIndex = _packet.Data.GetInt(1) == null ? 0 : (int)_packet.Data.GetInt(1);
+                int nrDeaths = _packet.Data.GetInt(2) == null ? 0 : (int)_packet.Data.GetInt(2);
+                int nrPickUps = _packet.Data.GetInt(3) == null ? 0 : (int)_packet.Data.GetInt(3);
+                int boosts = _packet.Data.GetInt(4) == null ? 0 : (int)_packet.Data.GetInt(4);
+                int traps = _packet.Data.GetInt(5) == null ? 0 : (int)_packet.Data.GetInt(5);
+                int raceTime = _packet.Data.GetInt(6) == null ? 0 : (int)_packet.Data.GetInt(6);
                 string bestlap = _packet.Data.GetString(7);
 
-                HandleFinishData(index1, DNRinTotal, total, index2, DNRinTotal2, total2, bestlap);
+                HandleFinishData(finishPlayerIndex, nrDeaths, nrPickUps, boosts, traps, raceTime, bestlap);
                 break;
 
             case 137:
@@ -687,10 +687,10 @@ public partial class GameSparksMessages : MonoBehaviour
 
         using (RTData data = RTData.Get())
         {
-            string test = string.Empty;
+            string levelName = string.Empty;
             data.SetInt(1, _playerIndex)
                 .SetInt(2, _levelID)
-                .SetString(3, test)
+                .SetString(3, levelName)
                 .SetInt(4, NrofActivePlayers);
             _rtSession.SendData(1, GameSparksRT.DeliveryIntent.RELIABLE, data, new int[] { });
         }
@@ -1279,7 +1279,7 @@ public partial class GameSparksMessages : MonoBehaviour
 
     private void MssHandleTriggerTrap(int index, int playerIndex)
     {
-        if (GameManager.Instance.GameIsStarted && index >= 0 && index < ((ICollection)ObjectManager.Instance.AllTraps).Count)
+        if (GameManager.Instance.GameIsStarted && index >= 0 && index < ObjectManager.Instance.AllTraps.Length)
         {
             ObjectManager.Instance.AllTraps[index].gameObject.GetComponent<AbstractTrap>().Trigger(playerIndex,true);
         }
@@ -1639,40 +1639,40 @@ public partial class GameSparksMessages : MonoBehaviour
 
         float credits = 0f;
 
-        float retrieve = _priceMoney / 8f * GameSetupScript.Instance.NumberOfPlayers;
+        float prizePool = _priceMoney / 8f * GameSetupScript.Instance.NumberOfPlayers;
         if (position < 4)
         {
             if(GameSetupScript.Instance.NumberOfPlayers < 4)
             {
                 if (position == 0)
-                { credits = retrieve; }
+                { credits = prizePool; }
             }
             else if(GameSetupScript.Instance.NumberOfPlayers == 4)
             {
                 if (position == 0)
-                { credits = retrieve * 0.7f; }
+                { credits = prizePool * 0.7f; }
                 else if (position == 1)
-                { credits = retrieve * 0.3f; }
+                { credits = prizePool * 0.3f; }
             }
             else if(GameSetupScript.Instance.NumberOfPlayers < 8)
             {
                 if (position == 0)
-                { credits = retrieve * 0.6f; }
+                { credits = prizePool * 0.6f; }
                 else if (position == 1)
-                { credits = retrieve * 0.25f; }
+                { credits = prizePool * 0.25f; }
                 else if (position == 2)
-                { credits = retrieve * 0.15f; }
+                { credits = prizePool * 0.15f; }
             }
             else if(GameSetupScript.Instance.NumberOfPlayers == 8)
             {
                 if (position == 0)
-                { credits = retrieve * 0.5f; }
+                { credits = prizePool * 0.5f; }
                 else if (position == 1)
-                { credits = retrieve * 0.25f; }
+                { credits = prizePool * 0.25f; }
                 else if (position == 2)
-                { credits = retrieve * 0.15f; }
+                { credits = prizePool * 0.15f; }
                 else if (position == 3)
-                { credits = retrieve * 0.1f; }
+                { credits = prizePool * 0.1f; }
             }
         }
 
