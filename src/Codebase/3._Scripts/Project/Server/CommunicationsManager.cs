@@ -409,7 +409,7 @@ public class GamesparksManager : MonoBehaviour
         return _createdChallenges.Contains(ChallengeID);
     }
 
-    public void KickPlayer(string playerID, string ChallengerID, bool removeControlledPlayerVisual = true, bool ChallengeWasWithdrawn = false, bool OverwriteForceStart = false)
+    public void KickPlayer(string playerID, string challengeID, bool removeControlledPlayerVisual = true, bool ChallengeWasWithdrawn = false, bool OverwriteForceStart = false)
     {
         if (LobbyMainMenu.Instance.ForceStart || LobbyMainMenu.Instance.DisplayForceStart)
         {
@@ -419,7 +419,7 @@ public class GamesparksManager : MonoBehaviour
         Debug.LogError(" kickplayer playerID :" + playerID);
         new LogEventRequest()
             .SetEventKey("KickPlayer")
-            .SetEventAttribute("ChallengeID", ChallengerID)
+            .SetEventAttribute("ChallengeID", challengeID)
             .SetEventAttribute("PlayerID", playerID)
             .SetEventAttribute("ChallengeWasWithdrawn", ChallengeWasWithdrawn ? 1 : 0)
             .Send((response) =>
@@ -557,7 +557,6 @@ public class GamesparksManager : MonoBehaviour
         GSTypedResponse localResponse = null;
         new PSNConnectRequest().SetAuthorizationCode(PS4Manager.Instance.AuthCode).Send((response) =>
         {
-            const bool success = true;
             Debug.LogError("PSNConnectRequest");
             Debug.Log("errors ? " + response.HasErrors);
             Debug.Log("response.UserId " + response.UserId);
@@ -573,7 +572,7 @@ public class GamesparksManager : MonoBehaviour
                 PlayerDetails playerDetail = new PlayerDetails();
                 playerDetail.DisplayName = response.DisplayName;
                 playerDetail.PlayerID = response.UserId;
-                if (response.NewPlayer == success)
+                if (response.NewPlayer == true)
                     if (PlayerDetailsCanvas.Instance != null)
                         StartCoroutine(PlayerDetailsCanvas.Instance.RefreshUI());
                 SaveManager.SavePlayerDetails(playerDetail);
@@ -944,7 +943,6 @@ public class GamesparksManager : MonoBehaviour
     public void SetTimeStamp()
     {
         DateTime myDateTime;
-        myDateTime = new DateTime();
 
         myDateTime = DateTime.SpecifyKind(DateTime.Now.AddSeconds(10), DateTimeKind.Local);
         Response = null;
@@ -1185,11 +1183,11 @@ public class GamesparksManager : MonoBehaviour
                       {
 
 
-                          for (int _units = 0; _units < 4; _units++)
+                          for (int raceTypeIndex = 0; raceTypeIndex < (int)GameManager.RaceType.Count; raceTypeIndex++)
                           {
-                              string unitNumber;
-                              unitNumber = ((GameManager.RaceType)_units).ToString();
-                              GSData _recordUnit = _data.GetGSData(unitNumber);
+                              string raceTypeName;
+                              raceTypeName = ((GameManager.RaceType)raceTypeIndex).ToString();
+                              GSData _recordUnit = _data.GetGSData(raceTypeName);
 
                               if (_recordUnit != null)
                               {
@@ -1200,13 +1198,13 @@ public class GamesparksManager : MonoBehaviour
                                       {
                                           var l = levels.Find(x => x.BuildName == levelName.Replace("_Reversed", string.Empty) && x.IsReverseLevel);
                                           if (l != null)
-                                              l.WRRecord[unitNumber] = _recordUnit.GetFloat(level.Key) ?? 0;
+                                              l.WRRecord[raceTypeName] = _recordUnit.GetFloat(level.Key) ?? 0;
                                       }
                                       else
                                       {
                                           var l = levels.Find(x => x.BuildName == level.Key);
                                           if (l != null)
-                                              l.WRRecord[unitNumber] = _recordUnit.GetFloat(level.Key) ?? 0;
+                                              l.WRRecord[raceTypeName] = _recordUnit.GetFloat(level.Key) ?? 0;
                                       }
                                   }
                               }
@@ -1247,11 +1245,11 @@ public class GamesparksManager : MonoBehaviour
 
                       if (_data != null)
                       {
-                          for (int _units = 0; _units < 4; _units++)
+                          for (int raceTypeIndex = 0; raceTypeIndex < (int)GameManager.RaceType.Count; raceTypeIndex++)
                           {
-                              string unitNumber;
-                              unitNumber = ((GameManager.RaceType)_units).ToString();
-                              GSData _recordUnit = _data.GetGSData(unitNumber);
+                              string raceTypeName;
+                              raceTypeName = ((GameManager.RaceType)raceTypeIndex).ToString();
+                              GSData _recordUnit = _data.GetGSData(raceTypeName);
 
 
                               if (_recordUnit != null)
@@ -1263,13 +1261,13 @@ public class GamesparksManager : MonoBehaviour
                                       {
                                           var l = levels.Find(x => x.BuildName == levelName.Replace("_Reversed", string.Empty) && x.IsReverseLevel);
                                           if (l != null)
-                                              l.PBRecord[unitNumber] = _recordUnit.GetFloat(level.Key) ?? 0;
+                                              l.PBRecord[raceTypeName] = _recordUnit.GetFloat(level.Key) ?? 0;
                                       }
                                       else
                                       {
                                           var l = levels.Find(x => x.BuildName == level.Key);
                                           if (l != null)
-                                              l.PBRecord[unitNumber] = _recordUnit.GetFloat(level.Key) ?? 0;
+                                              l.PBRecord[raceTypeName] = _recordUnit.GetFloat(level.Key) ?? 0;
                                       }
                                   }
                               }
@@ -1419,7 +1417,7 @@ public class GamesparksManager : MonoBehaviour
         SetTimeStamp();
     }
 
-    public IEnumerator GetLeaderBoardTopPlayer(List<OnlineSummary.Info> _individualPanel, string RaceType)
+    public IEnumerator GetLeaderBoardTopPlayer(List<OnlineSummary.Info> entries, string RaceType)
     {
         Response = null;
         new LeaderboardDataRequest().SetEntryCount(10).SetLeaderboardShortCode(RaceType).Send((response) =>
@@ -1439,7 +1437,7 @@ public class GamesparksManager : MonoBehaviour
                     _slotInfo.EloText = individualStats.GetNumberValue("SCORER").ToString();
                     _slotInfo.XUID = individualStats.GetStringValue("XUID") == null ? individualStats.UserId : individualStats.GetStringValue("XUID");
 
-                    _individualPanel.Add(_slotInfo);
+                    entries.Add(_slotInfo);
                 }
             }
             else
@@ -1452,7 +1450,7 @@ public class GamesparksManager : MonoBehaviour
 
     }
 
-    public IEnumerator GetLeaderBoardPlayerByRegion(List<OnlineSummary.Info> _individualPanel, string RaceType, string Country)
+    public IEnumerator GetLeaderBoardPlayerByRegion(List<OnlineSummary.Info> entries, string RaceType, string Country)
     {
         RaceType = "Single_Country" + ".COUNTRY." + Country;
         Response = null;
@@ -1465,17 +1463,17 @@ public class GamesparksManager : MonoBehaviour
                 foreach (var individualStats in _enumerator)
                 {
 
-                    OnlineSummary.Info _individualpanel;
-                    _individualpanel = new OnlineSummary.Info();
+                    OnlineSummary.Info entry;
+                    entry = new OnlineSummary.Info();
 
-                    _individualpanel.RankText = individualStats.Rank.ToString();
-                    _individualpanel.NameText = individualStats.UserName;
-                    _individualpanel.CountryText = individualStats.Country;
-                    _individualpanel.EloText = individualStats.GetNumberValue("SCORER").ToString();
-                    _individualpanel.XUID = individualStats.GetStringValue("XUID") == null ? individualStats.UserId : individualStats.GetStringValue("XUID");
+                    entry.RankText = individualStats.Rank.ToString();
+                    entry.NameText = individualStats.UserName;
+                    entry.CountryText = individualStats.Country;
+                    entry.EloText = individualStats.GetNumberValue("SCORER").ToString();
+                    entry.XUID = individualStats.GetStringValue("XUID") == null ? individualStats.UserId : individualStats.GetStringValue("XUID");
 
-                    _individualPanel.Add(_individualpanel);
-                    if (_individualPanel.Count == 10)
+                    entries.Add(entry);
+                    if (entries.Count == 10)
                         break;
                 }
             }
@@ -1489,7 +1487,7 @@ public class GamesparksManager : MonoBehaviour
 
     }
 
-    public IEnumerator GetLeaderBoard(List<OnlineSummary.Info> _individualPanel, string RaceType)
+    public IEnumerator GetLeaderBoard(List<OnlineSummary.Info> entries, string RaceType)
     {
         Response = null;
 
@@ -1503,17 +1501,17 @@ public class GamesparksManager : MonoBehaviour
                 foreach (var individualStats in _enumerator)
                 {
 
-                    OnlineSummary.Info _individualpanel;
-                    _individualpanel = new OnlineSummary.Info();
+                    OnlineSummary.Info entry;
+                    entry = new OnlineSummary.Info();
 
-                    _individualpanel.RankText = individualStats.Rank.ToString();
-                    _individualpanel.NameText = individualStats.UserName;
-                    _individualpanel.CountryText = individualStats.Country;
-                    _individualpanel.EloText = individualStats.GetNumberValue("SCORER").ToString();
-                    _individualpanel.XUID = individualStats.GetStringValue("XUID") == null ? individualStats.UserId : individualStats.GetStringValue("XUID");
+                    entry.RankText = individualStats.Rank.ToString();
+                    entry.NameText = individualStats.UserName;
+                    entry.CountryText = individualStats.Country;
+                    entry.EloText = individualStats.GetNumberValue("SCORER").ToString();
+                    entry.XUID = individualStats.GetStringValue("XUID") == null ? individualStats.UserId : individualStats.GetStringValue("XUID");
 
-                    _individualPanel.Add(_individualpanel);
-                    if (_individualPanel.Count == 10)
+                    entries.Add(entry);
+                    if (entries.Count == 10)
                         break;
                 }
             }
