@@ -290,12 +290,12 @@ public partial class CameraFollow : MonoBehaviour
 
         float _currentPlayerSpeed = _targetVehicleBehaviour.GetSpeed();
 
-        float a;
+        float speedFovIncrease;
         if (!CameraPaused)
         {
-            a = (MaxNormalFov - MinStartFov) * Mathf.Pow(Mathf.Clamp01(1 - ((_maxPlayerSpeed - _currentPlayerSpeed) / _maxPlayerSpeed)), 3);
+            speedFovIncrease = (MaxNormalFov - MinStartFov) * Mathf.Pow(Mathf.Clamp01(1 - ((_maxPlayerSpeed - _currentPlayerSpeed) / _maxPlayerSpeed)), 3);
             _oldSpeed = _currentPlayerSpeed;
-            MinFov = MinStartFov + a;
+            MinFov = MinStartFov + speedFovIncrease;
 
             switch (_cameraMode)
             {
@@ -513,13 +513,13 @@ public partial class CameraFollow : MonoBehaviour
 
     void CameraMovementNew()
     {
-        float _rotahit = -_targetVehicleBehaviour.GetHorizontalInput() * _maxRotateAngle;
+        float targetRotateAngle = -_targetVehicleBehaviour.GetHorizontalInput() * _maxRotateAngle;
         float _speedPercentage = 1;
         if (_targetVehicleBehaviour.IsAirbreaking())
         {
-            _rotahit *= 1.55f;
+            targetRotateAngle *= 1.55f;
         }
-        _rotateAngle = Mathf.Lerp(_rotateAngle, _rotahit, 4f * Time.deltaTime);
+        _rotateAngle = Mathf.Lerp(_rotateAngle, targetRotateAngle, 4f * Time.deltaTime);
 
         if (!GameManager.Instance.GameIsPaused && _player.GetButton("Look Back"))
         {
@@ -639,13 +639,13 @@ public partial class CameraFollow : MonoBehaviour
 
     void CameraFar()
     {
-        float _rotahit = -_targetVehicleBehaviour.GetHorizontalInput() * _maxRotateAngle;
+        float targetRotateAngle = -_targetVehicleBehaviour.GetHorizontalInput() * _maxRotateAngle;
         float _speedPercentage = 1;
         if (_targetVehicleBehaviour.IsAirbreaking())
         {
-            _rotahit *= 1.55f;
+            targetRotateAngle *= 1.55f;
         }
-        _rotateAngle = Mathf.Lerp(_rotateAngle, _rotahit, 4f * Time.deltaTime);
+        _rotateAngle = Mathf.Lerp(_rotateAngle, targetRotateAngle, 4f * Time.deltaTime);
 
         if (_player.GetButton("Look Back"))
         {
@@ -852,16 +852,16 @@ public partial class CameraFollow : MonoBehaviour
         _finishCameraDirector = VirtualCamObject.GetComponent<PlayableDirector>();
         var cins = _finishCameraDirector.gameObject.GetComponent<CinemachineVirtualCamera>();
         cins.enabled = true;
-        var browser = GetComponent<CinemachineBrain>();
-        browser.enabled = true;
+        var brain = GetComponent<CinemachineBrain>();
+        brain.enabled = true;
 
         string trackName = "Cinemachine Track";
         foreach (var output in _finishCameraDirector.playableAsset.outputs)
         {
             if (output.streamName.Contains(trackName))
             {
-                browser.m_UpdateMethod = CinemachineBrain.UpdateMethod.LateUpdate;
-                _finishCameraDirector.SetGenericBinding(output.sourceObject, browser);
+                brain.m_UpdateMethod = CinemachineBrain.UpdateMethod.LateUpdate;
+                _finishCameraDirector.SetGenericBinding(output.sourceObject, brain);
                 Cinemachine.Timeline.CinemachineTrack track = output.sourceObject as Cinemachine.Timeline.CinemachineTrack;
                 foreach (var clip in track.GetClips())
                 {
