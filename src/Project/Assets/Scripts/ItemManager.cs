@@ -115,7 +115,7 @@ public partial class ItemManager : MonoBehaviour
     private List<GameObject> _generatedAntigravItems = new List<GameObject>();
     private List<GameObject> _generatedSubButtons = new List<GameObject>();
 
-    private Button _prevBtnNum;
+    private Button _previousSubButton;
     private Button _activeButton;
 
     private Dissolve_Behaviour _ds; 
@@ -249,7 +249,7 @@ public partial class ItemManager : MonoBehaviour
         }
 
         ColorButton(_generatedSubButtons[0].GetComponent<Button>(), null);
-        _prevBtnNum = _generatedSubButtons[0].GetComponent<Button>();
+        _previousSubButton = _generatedSubButtons[0].GetComponent<Button>();
         TabMoveShoulders.ActiveSelectable = _generatedSubButtons[0];       
         FixSubButtonNavigation((AntigravGroupItemType)type);
     }
@@ -287,7 +287,7 @@ public partial class ItemManager : MonoBehaviour
         }
 
         ColorButton(_generatedSubButtons[0].GetComponent<Button>(), null);
-        _prevBtnNum = _generatedSubButtons[0].GetComponent<Button>();
+        _previousSubButton = _generatedSubButtons[0].GetComponent<Button>();
         TabMoveShoulders.ActiveSelectable = _generatedSubButtons[0];       
         FixSubButtonNavigation((AntigravGroupItemType)type);
         
@@ -336,7 +336,6 @@ public partial class ItemManager : MonoBehaviour
 
         Navigation confignav;
 
-        confignav = default(Navigation);
         confignav = _configButton.navigation;
         confignav.selectOnDown = _generatedSubButtons[0].GetComponent<Button>();
         _configButton.navigation = confignav;
@@ -459,7 +458,6 @@ public partial class ItemManager : MonoBehaviour
             
             Navigation nav;
 
-            nav = default(Navigation);
             nav = _backButton.navigation;
             nav.selectOnUp = _generatedAntigravItems[_generatedAntigravItems.Count - 1].GetComponent<Button>();
             _backButton.navigation = nav;
@@ -490,15 +488,15 @@ public partial class ItemManager : MonoBehaviour
     }
 
     public void ActivateTabSubButton() {
-        if (_prevBtnNum == null) {
+        if (_previousSubButton == null) {
             return;
         }
-        TabMoveShoulders.ActiveSelectable = _prevBtnNum.gameObject;
+        TabMoveShoulders.ActiveSelectable = _previousSubButton.gameObject;
     }
 
-    public void ItemGroupClick(int itemNr)
+    public void ItemGroupClick(int groupNr)
     {
-        if (itemNr != _currentGroup)
+        if (groupNr != _currentGroup)
         {
             if (ItemOnMouseOver.PreviewActive)
             {
@@ -511,9 +509,9 @@ public partial class ItemManager : MonoBehaviour
             
             _scrollbar.value = 1;
             
-            _currentAntigravItemType = (AntigravItemType)itemNr;
+            _currentAntigravItemType = (AntigravItemType)groupNr;
             
-            switch ((AntigravItemType)itemNr)
+            switch ((AntigravItemType)groupNr)
             {
                 case AntigravItemType.Ship:
                     if (_currentGroup != -1)
@@ -526,7 +524,7 @@ public partial class ItemManager : MonoBehaviour
                     }
 
                     _currentGroup = 0;
-                    GenerateShipList(itemNr);
+                    GenerateShipList(groupNr);
                     break;
 
                 case AntigravItemType.Skin:
@@ -536,7 +534,7 @@ public partial class ItemManager : MonoBehaviour
                     _menuScreenCamera.CurrentCamState = camState.ZoomOutCustomizationPositioning;
                     _configShip.RemoveSelection();
                     _configShip.SelectPart(SelectedPart.None);
-                    GenerateSkinsList(itemNr);
+                    GenerateSkinsList(groupNr);
                     break;
 
                 case AntigravItemType.Wing:
@@ -546,7 +544,7 @@ public partial class ItemManager : MonoBehaviour
                     _menuScreenCamera.CurrentCamState = camState.ZoomInWingPositioning;
                     _configShip.RemoveSelection();
                     _configShip.SelectPart(SelectedPart.Wing);
-                    GenerateWingList(itemNr);
+                    GenerateWingList(groupNr);
                     break;
 
                 case AntigravItemType.Trans:
@@ -556,7 +554,7 @@ public partial class ItemManager : MonoBehaviour
                     _menuScreenCamera.CurrentCamState = camState.ZoomInTransPosistioning;
                     _configShip.RemoveSelection();
                     _configShip.SelectPart(SelectedPart.Trans);
-                    GenerateTransList(itemNr);
+                    GenerateTransList(groupNr);
                     break;
 
                 case AntigravItemType.Plating:
@@ -566,7 +564,7 @@ public partial class ItemManager : MonoBehaviour
                     _menuScreenCamera.CurrentCamState = camState.ZoomInPlatingPositioning;
                     _configShip.RemoveSelection();
                     _configShip.SelectPart(SelectedPart.Plating);
-                    GeneratePlatingList(itemNr);
+                    GeneratePlatingList(groupNr);
                     break;
 
                 case AntigravItemType.PrimColor:
@@ -576,7 +574,7 @@ public partial class ItemManager : MonoBehaviour
                     _menuScreenCamera.CurrentCamState = camState.ZoomOutCustomizationPositioning;
                     _configShip.RemoveSelection();
                     _configShip.SelectPart(SelectedPart.None);
-                    GeneratePrimaryColorList(itemNr);
+                    GeneratePrimaryColorList(groupNr);
                     break;
 
                 case AntigravItemType.SecColor:
@@ -586,7 +584,7 @@ public partial class ItemManager : MonoBehaviour
                     _menuScreenCamera.CurrentCamState = camState.ZoomOutCustomizationPositioning;
                     _configShip.RemoveSelection();
                     _configShip.SelectPart(SelectedPart.None);
-                    GenerateSecondaryColorList(itemNr);
+                    GenerateSecondaryColorList(groupNr);
                     break;
 
                 case AntigravItemType.DecalColor:
@@ -596,7 +594,7 @@ public partial class ItemManager : MonoBehaviour
                     _menuScreenCamera.CurrentCamState = camState.ZoomOutCustomizationPositioning;
                     _configShip.RemoveSelection();
                     _configShip.SelectPart(SelectedPart.None);
-                    GenerateDecalColorList(itemNr);
+                    GenerateDecalColorList(groupNr);
                     break;
 
                 case AntigravItemType.Disolve:
@@ -606,7 +604,7 @@ public partial class ItemManager : MonoBehaviour
                     _configShip.RemoveSelection();
                     _configShip.SelectPart(SelectedPart.None);
                     _ds.ActivateDisolveSwitcher = true;
-                    GenerateDisolveColorList(itemNr);
+                    GenerateDisolveColorList(groupNr);
                     break;
 
                 case AntigravItemType.Edge:
@@ -616,20 +614,20 @@ public partial class ItemManager : MonoBehaviour
                     _menuScreenCamera.CurrentCamState = camState.ZoomOutCustomizationPositioning;
                     _configShip.RemoveSelection();
                     _configShip.SelectPart(SelectedPart.None);
-                    GenerateEdgeColorList(itemNr);
+                    GenerateEdgeColorList(groupNr);
                     break;
 
                 default:
-                    throw new ArgumentOutOfRangeException("itemNr", itemNr, null);
+                    throw new ArgumentOutOfRangeException("groupNr", groupNr, null);
             }
 
-            ColorButton(spawnButton.GetComponent<Button>(), _prevBtnNum);
+            ColorButton(spawnButton.GetComponent<Button>(), _previousSubButton);
 
-            _prevBtnNum = spawnButton.GetComponent<Button>();
+            _previousSubButton = spawnButton.GetComponent<Button>();
             TabMoveShoulders.ActiveSelectable = spawnButton;
 
             FixSubButtonNavigationAfterClick();
-            FixItemNavigation((AntigravItemType)itemNr);
+            FixItemNavigation((AntigravItemType)groupNr);
 
         }
 
@@ -846,8 +844,8 @@ public partial class ItemManager : MonoBehaviour
                 //if a saved config is found for ship nr... overwrite defaults
                 if (PlayerPrefs.HasKey("ShiConfig" + shipNr))
                 {
-                    string s1 = PlayerPrefs.GetString("ShiConfig" + shipNr);
-                    ShipConfig config = JsonUtility.FromJson<ShipConfig>(s1);
+                    string configJson = PlayerPrefs.GetString("ShiConfig" + shipNr);
+                    ShipConfig config = JsonUtility.FromJson<ShipConfig>(configJson);
 
                     currentWingNr = config.WingNr;
                     item.WingpartNr = config.WingNr;
@@ -1870,22 +1868,22 @@ public partial class ItemManager : MonoBehaviour
         }
 
         Mesh wingMesh = Item.WingMesh;
-        int useTexture;
+        int textureNr;
         if (useDefaultTexture)
         {
-            useTexture = Item.DefaultTextureNr;
+            textureNr = Item.DefaultTextureNr;
         }
         else
         {
-             useTexture = skin.PartsTextureNr[Item.ItemNr - (shipNr * 3)];
+             textureNr = skin.PartsTextureNr[Item.ItemNr - (shipNr * 3)];
         }
         
 
-        Texture wingBaseColor = _itemData.TextureItems[useTexture].BaseColorTexture;
-        Texture wingRma = _itemData.TextureItems[useTexture].RmaTexture;
-        Texture wingNormal = _itemData.TextureItems[useTexture].NormalTexture;
-        Texture wingGlowEdgeMask = _itemData.TextureItems[useTexture].EdgeGlowTexture;
-        float wingGlowEdgeSelectorValue = _itemData.TextureItems[useTexture].EdgeGlowValue;
+        Texture wingBaseColor = _itemData.TextureItems[textureNr].BaseColorTexture;
+        Texture wingRma = _itemData.TextureItems[textureNr].RmaTexture;
+        Texture wingNormal = _itemData.TextureItems[textureNr].NormalTexture;
+        Texture wingGlowEdgeMask = _itemData.TextureItems[textureNr].EdgeGlowTexture;
+        float wingGlowEdgeSelectorValue = _itemData.TextureItems[textureNr].EdgeGlowValue;
         Prefab.ItemButton.onClick.AddListener(delegate
         {
             _configShip.ChangeWings(ref wingMesh, ref wingBaseColor, ref wingRma, ref wingNormal, ref wingGlowEdgeMask, wingGlowEdgeSelectorValue, Item.ItemNr);
@@ -1906,22 +1904,22 @@ public partial class ItemManager : MonoBehaviour
         }
 
         Mesh transMesh = Item.TransMesh;
-        int useTexture;
+        int textureNr;
         if (useDefaultTexture)
         {
-            useTexture = Item.DefaultTextureNr;
+            textureNr = Item.DefaultTextureNr;
         }
         else
         {
-             useTexture = skin.PartsTextureNr[Item.ItemNr - (shipNr * 3)];
+             textureNr = skin.PartsTextureNr[Item.ItemNr - (shipNr * 3)];
         }
         
         
-        Texture transBaseColor = _itemData.TextureItems[useTexture].BaseColorTexture;
-        Texture transRma = _itemData.TextureItems[useTexture].RmaTexture;
-        Texture transNormal = _itemData.TextureItems[useTexture].NormalTexture;
-        Texture transGlowEdgeMask = _itemData.TextureItems[useTexture].EdgeGlowTexture;
-        float transGlowSelectorValue = _itemData.TextureItems[useTexture].EdgeGlowValue;
+        Texture transBaseColor = _itemData.TextureItems[textureNr].BaseColorTexture;
+        Texture transRma = _itemData.TextureItems[textureNr].RmaTexture;
+        Texture transNormal = _itemData.TextureItems[textureNr].NormalTexture;
+        Texture transGlowEdgeMask = _itemData.TextureItems[textureNr].EdgeGlowTexture;
+        float transGlowSelectorValue = _itemData.TextureItems[textureNr].EdgeGlowValue;
 
         Prefab.ItemButton.onClick.AddListener(delegate
         {
@@ -1944,22 +1942,22 @@ public partial class ItemManager : MonoBehaviour
         }
 
         Mesh platingMesh = Item.PlatingMesh;
-        int useTexture;
+        int textureNr;
         if (useDefaultTexture)
         {
-            useTexture = Item.DefaultTextureNr;
+            textureNr = Item.DefaultTextureNr;
         }
         else
         {
-             useTexture = skin.PartsTextureNr[Item.ItemNr - (shipNr * 3)];
+             textureNr = skin.PartsTextureNr[Item.ItemNr - (shipNr * 3)];
         }
         
         
-        Texture platingBaseColor = _itemData.TextureItems[useTexture].BaseColorTexture;
-        Texture platingRma = _itemData.TextureItems[useTexture].RmaTexture;
-        Texture platingNormal = _itemData.TextureItems[useTexture].NormalTexture;
-        Texture platingGlowEdgeMask = _itemData.TextureItems[useTexture].EdgeGlowTexture;
-        float platingGlowSelectorValue = _itemData.TextureItems[useTexture].EdgeGlowValue;
+        Texture platingBaseColor = _itemData.TextureItems[textureNr].BaseColorTexture;
+        Texture platingRma = _itemData.TextureItems[textureNr].RmaTexture;
+        Texture platingNormal = _itemData.TextureItems[textureNr].NormalTexture;
+        Texture platingGlowEdgeMask = _itemData.TextureItems[textureNr].EdgeGlowTexture;
+        float platingGlowSelectorValue = _itemData.TextureItems[textureNr].EdgeGlowValue;
 
         Prefab.ItemButton.onClick.AddListener(delegate
         {
@@ -1984,10 +1982,10 @@ public partial class ItemManager : MonoBehaviour
     }
 
     public void ScrollBarUnselect() {
-        if (_prevBtnNum == null) {
+        if (_previousSubButton == null) {
             return;
         }
-        _prevBtnNum.Select();
+        _previousSubButton.Select();
     }
 
     public float CalculateAccelerationDelta(float value, AntigravItemType type)
@@ -2243,6 +2241,6 @@ public partial class ItemManager : MonoBehaviour
         }
 
         FixSubButtonNavigationAfterClick();
-        FixItemNavigation((AntigravItemType)_currentAntigravItemType);
+        FixItemNavigation(_currentAntigravItemType);
     }
 }
