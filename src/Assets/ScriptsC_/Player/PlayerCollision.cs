@@ -218,11 +218,11 @@ public class PlayerCollision : NetworkBehaviour
                 if (GameManager.Instance.CurrentRaceType == GameManager.RaceType.DeathRace && !_vB.HasFinished())
                 {
                     _ExplIsTriggered = true;
-                    float distance = -1;
-                    int ranking = -1;
-                    int numplayersleft = -1;
-                    _vB.GetDeathInfo(ref distance, ref ranking, ref numplayersleft);
-                    ObjectManager.Instance.RaceTrackManager.SetUpForRespawn(_playerID, distance, ranking, numplayersleft);
+                    float lastContactPercentage = -1;
+                    int splineIndex = -1;
+                    int subSplineIndex = -1;
+                    _vB.GetDeathInfo(ref lastContactPercentage, ref splineIndex, ref subSplineIndex);
+                    ObjectManager.Instance.RaceTrackManager.SetUpForRespawn(_playerID, lastContactPercentage, splineIndex, subSplineIndex);
                     for (var i = 0; i < _allColliders.Length; i++)
                     {
                         _allColliders[i].isTrigger = true;
@@ -242,11 +242,11 @@ public class PlayerCollision : NetworkBehaviour
                 else
                 {
                     _ExplIsTriggered = true;
-                    float distance = -1;
-                    int ranking = -1;
-                    int numplayersleft = -1;
-                    _vB.GetDeathInfo(ref distance, ref ranking, ref numplayersleft);
-                    ObjectManager.Instance.RaceTrackManager.SetUpForRespawn(_playerID, distance, ranking, numplayersleft);
+                    float lastContactPercentage = -1;
+                    int splineIndex = -1;
+                    int subSplineIndex = -1;
+                    _vB.GetDeathInfo(ref lastContactPercentage, ref splineIndex, ref subSplineIndex);
+                    ObjectManager.Instance.RaceTrackManager.SetUpForRespawn(_playerID, lastContactPercentage, splineIndex, subSplineIndex);
                     for (var i = 0; i < _allColliders.Length; i++)
                     {
                         _allColliders[i].isTrigger = true;
@@ -387,7 +387,6 @@ public class PlayerCollision : NetworkBehaviour
                 }
 
 
-                GameObject ob = collision.other.gameObject;
                 if (!_grindingRight && !_grindingLeft)
                 {
                     AudioManager.Instance.PlayWallHitSounf(_playerID, _vB.GetVelocityPercentage());
