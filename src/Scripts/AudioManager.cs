@@ -656,7 +656,7 @@ public class AudioManager : MonoBehaviour
     }
 
 
-    //ME-769 c)- FMOD SFX - ExplosionSound
+    //FMOD SFX - ExplosionSound
     public void PlayExplosionSound(int PlayerIndex)
     {
         if (_controlledplayerFinished || !GameManager.Instance.IsControlledPlayer(PlayerIndex)) { return; }
@@ -670,7 +670,7 @@ public class AudioManager : MonoBehaviour
         RuntimeManager.PlayOneShotAttached(ClickSound, ObjectManager.Instance.AllPlayerShips[PlayerIndex]);
     }
 
-    //ME-768 b)- FMOD SFX - BarrelRollSound
+    //FMOD SFX - BarrelRollSound
     public void PlayBarrelRolSound(int PlayerIndex)
     {
         if (_controlledplayerFinished || !GameManager.Instance.IsControlledPlayer(PlayerIndex)) { return; }
@@ -691,7 +691,7 @@ public class AudioManager : MonoBehaviour
     }
 
 
-    //ME-767a)- FMOD SFX - BoostSound
+    //FMOD SFX - BoostSound
     public void PlayBoostSound(int PlayerIndex)
     {
         if (!_controlledplayerFinished)
@@ -700,7 +700,7 @@ public class AudioManager : MonoBehaviour
         }
     }
 
-    //ME-767b)- FMOD SFX - BoostpadSound
+    //FMOD SFX - BoostpadSound
     public void PlayBoostpadSound(int PlayerIndex)
     {
         if (!_controlledplayerFinished)
@@ -794,7 +794,7 @@ public class AudioManager : MonoBehaviour
         }
     }
 
-    //ME- 773 c)- FMOD SFX - Grindhit
+    //FMOD SFX - Grindhit
     public void PlayWallHitSounf(int playerID, float speedPercentage)
     {
         if (!_controlledplayerFinished)
@@ -852,7 +852,7 @@ public class AudioManager : MonoBehaviour
         }
     }
 
-    //ME - 772	i)	Add when player crash with wall
+    //Add when player crash with wall
     public void PlayShipHit(int PlayerIndex)
     {
         RuntimeManager.PlayOneShotAttached(_playerCrash, ObjectManager.Instance.AllPlayerShips[PlayerIndex]);
