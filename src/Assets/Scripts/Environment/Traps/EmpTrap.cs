@@ -48,11 +48,11 @@ public class EmpTrap : AbstractTrap
             }
         }
     }
-    IEnumerator EmpEffect(VehicleControl other)
+    IEnumerator EmpEffect(VehicleControl vehicleControl)
     {
-        var vehicleControl = other.GetComponent<VehicleBehaviour>();
-        vehicleControl.SetEngineBroken(4f, _isOnLeftSidOfTheRoad);
-        vehicleControl.setActiveElectricParticle(true);
+        var vehicleBehaviour = vehicleControl.GetComponent<VehicleBehaviour>();
+        vehicleBehaviour.SetEngineBroken(4f, _isOnLeftSidOfTheRoad);
+        vehicleBehaviour.setActiveElectricParticle(true);
 
         StartCoroutine(LerpScale(Vector3.one * endScale, Vector3.zero));
 
@@ -73,14 +73,13 @@ public class EmpTrap : AbstractTrap
             }
 
             timerEffect += Time.deltaTime;
-            float value = timerEffect / _activeTime;
 
-            vehicleControl.OverwriteBreakingPercentage(Mathf.Lerp(0, 1, CurveEffect.Evaluate(timerEffect / _activeTime)));
+            vehicleBehaviour.OverwriteBreakingPercentage(Mathf.Lerp(0, 1, CurveEffect.Evaluate(timerEffect / _activeTime)));
 
             yield return null;
         }
 
-        vehicleControl.setActiveElectricParticle(false);
+        vehicleBehaviour.setActiveElectricParticle(false);
     }
     [ContextMenu("Toggle Trap")]
     protected override void DerivedTrigger()
