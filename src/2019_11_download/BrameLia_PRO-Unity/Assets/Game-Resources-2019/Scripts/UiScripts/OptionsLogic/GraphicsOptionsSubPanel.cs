@@ -282,7 +282,7 @@ public class GraphicsOptionsSubPanel : MonoBehaviour
 				SetQualitySettings(true);
 				QualitySettings.SetQualityLevel(saveStartQualityLevel, false);
 				_qualityChanged = true;
-				SetUniteractableSubQuality(false);
+				SetSubQualityInteractable(false);
 			}
 			else if (_useQualityLevel)
 			{
@@ -600,7 +600,7 @@ public class GraphicsOptionsSubPanel : MonoBehaviour
 			qualityNav.selectOnDown = _oldQualitySelectable;
 			_dropDownQualityButton.navigation = qualityNav;
 			backOptionNav.selectOnUp = _lastDropDownBeforeApplyButton;
-			SetUniteractableSubQuality(true);
+			SetSubQualityInteractable(true);
 			_qualityChanged = false;
 		}
 		else
@@ -615,7 +615,7 @@ public class GraphicsOptionsSubPanel : MonoBehaviour
 		_applyButton.interactable = false;
 	}
 
-	private void SetUniteractableSubQuality(bool enable)
+	private void SetSubQualityInteractable(bool enable)
 	{
 		_textureQualitySettingObject.GetComponentInChildren<TMP_Dropdown>().interactable = enable;
 		_anisotropicTexturesSettingObject.GetComponentInChildren<TMP_Dropdown>().interactable = enable;
