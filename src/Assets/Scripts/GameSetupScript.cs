@@ -476,8 +476,8 @@ public partial class GameSetupScript : MonoBehaviour {
         {
             //we need to know the height size to apply percentage correctly
             GUIStyle StyleLap = new GUIStyle();
-            Rect RectUI = new Rect((float)(0.8905f * screeWidth), (float)(0.960f * screenHeight), screeWidth, (float)(4.0f / 100.0f) * screenHeight);
-            StyleLap.fontSize = (int)(screenHeight / 80);
+            Rect RectUI = new Rect(0.8905f * screeWidth, 0.960f * screenHeight, screeWidth, 4.0f / 100.0f * screenHeight);
+            StyleLap.fontSize = screenHeight / 80;
             StyleLap.normal.textColor = new Color(1, 1, 1, 1);
 
             string SplitPosText = string.Format("Version " + VersionNumber);
@@ -487,7 +487,7 @@ public partial class GameSetupScript : MonoBehaviour {
         if (ShowFPS)
         {
             GUIStyle StyleLap = new GUIStyle();
-            Rect RectUI = new Rect(0f, (float)(0.95f * screenHeight), screeWidth, (float)(2.0f / 100.0f) * screenHeight);
+            Rect RectUI = new Rect(0f, 0.95f * screenHeight, screeWidth, 2.0f / 100.0f * screenHeight);
             StyleLap.alignment = TextAnchor.LowerLeft;
             StyleLap.fontSize = (int)((float)(screenHeight * 5) / 100.0f);
             StyleLap.normal.textColor = new Color(1, 1, 0, 1);

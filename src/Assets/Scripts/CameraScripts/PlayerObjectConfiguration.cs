@@ -342,7 +342,7 @@ public class PlayerObjectConfiguration : MonoBehaviour
         {
             GameObject swoopingIntro = Instantiate(ObjectManager.Instance.SwoopingIntro.gameObject, Ship.transform.position, Ship.transform.rotation);           
             swoopingIntro.SetActive(true);
-            ObjectManager.Instance.AllSwoopingIntros[playerId.PlayerNumber] = swoopingIntro.GetComponent<IntroSwoopingSetup>() as IntroSwoopingSetup;
+            ObjectManager.Instance.AllSwoopingIntros[playerId.PlayerNumber] = swoopingIntro.GetComponent<IntroSwoopingSetup>();
             swoopingIntro.GetComponent<IntroSwoopingSetup>().SetPLayerIndex(playerId.PlayerNumber);
         }
         else
