@@ -368,9 +368,9 @@ public partial class PlayerMessageScript : MonoBehaviour
                         }
                     }
 
-                    foreach (var deleteMessageListColor in _deleteMessageList)
+                    foreach (var messageToDelete in _deleteMessageList)
                     {
-                        _messageDisplayList.Remove(deleteMessageListColor);
+                        _messageDisplayList.Remove(messageToDelete);
                     }
 
                     _deleteMessageList.Clear();
@@ -648,7 +648,7 @@ public partial class PlayerMessageScript : MonoBehaviour
         }
     }
 
-    public static void SendLapMessage(int playerID, string time, bool isBestLap, bool isBetterThanBestTime = false, float timeDifference = 0f, bool isFirstlap = false)
+    public static void SendLapMessage(int playerID, string time, bool isBestLap, bool isSlowerThanBestTime = false, float timeDifference = 0f, bool isFirstlap = false)
     {
         if (ObjectManager.Instance.AllPlayerVehicleBehaviour[playerID].HasFinished() || ObjectManager.Instance.RaceTrackManager.IsReadyToFinishOrFinshed(playerID))
         {
@@ -677,7 +677,7 @@ public partial class PlayerMessageScript : MonoBehaviour
         }
         else
         {
-            if (isBetterThanBestTime)
+            if (isSlowerThanBestTime)
             {
                 mesColor = _staticSlowLapMessageColor;
                 mesOutlineColor = _staticSlowLapOutlineColor;
