@@ -77,7 +77,7 @@ public partial class VehicleBehaviour : NetworkBehaviour
 
     [SerializeField] private float MaxAngVel = 2;
 
-    private const float KtoInd = 57.2f;
+    private const float RadToDeg = 57.2f;
 
     //wallcollision parameters
     [SerializeField] [Header("Wall collision Parameters")]
@@ -375,7 +375,7 @@ public partial class VehicleBehaviour : NetworkBehaviour
     private bool _onlineShipwasDisconnected = false;
     private bool _gravityBroken;
     private Vector3 _gravityBrokenDirection = Vector3.up;
-    private float DebugTestValue = 0.02f;
+    private float _strafeStartDuration = 0.02f;
 
     public bool DebugTurnOn;
     private float _breakingValue = 0;
@@ -766,10 +766,10 @@ public partial class VehicleBehaviour : NetworkBehaviour
                 Hover(horInput);
 
                 float breaking = 0;
-                if (angleToTurn / (MaxAngVel * KtoInd) >
+                if (angleToTurn / (MaxAngVel * RadToDeg) >
                     _directionVectorScript.GetDistanceToNextTarget() / GetSpeed())
                 {
-                    breaking = angleToTurn / (MaxAngVel * KtoInd) -
+                    breaking = angleToTurn / (MaxAngVel * RadToDeg) -
                                (_directionVectorScript.GetDistanceToNextTarget() / GetSpeed());
                     breaking *= _AIBreakFactor;
                 }
@@ -988,11 +988,11 @@ public partial class VehicleBehaviour : NetworkBehaviour
         }
         else
         {
-            Vector3 dump = new Vector3();
+            Vector3 respawnUp = new Vector3();
             Debug.Log("[VehicleBehaviour|GetRespawnPosition] offlineValue");
 
-            Vector3 position = _objectManager.RaceTrackManager.GetRespawnPosition(_playerID, ref dump);
-            return position + dump * HovHeight;
+            Vector3 position = _objectManager.RaceTrackManager.GetRespawnPosition(_playerID, ref respawnUp);
+            return position + respawnUp * HovHeight;
         }
     }
     public bool hasRespawnRotation()
@@ -1106,21 +1106,21 @@ public partial class VehicleBehaviour : NetworkBehaviour
             _strafeRollTimer -= Time.deltaTime;
 
             float curVel = Vector3.Dot(_strafeDirection.normalized, _rigBod.velocity);
-            float _goal = 1;
+            float goal;
             if (_starfingStart > 0)
             {
                 _starfingStart -= Time.deltaTime;
-                _goal = 1;
+                goal = 1;
             }
             else
             {
-                _goal = 0;
+                goal = 0;
             }
 
 
-            var goaalExhaust = _goal * StrafeVelocity;
-            var pid = _velXPID.Seek(goaalExhaust, curVel);
-            float acceleration = goaalExhaust - curVel;
+            var goalVelocity = goal * StrafeVelocity;
+            _velXPID.Seek(goalVelocity, curVel);
+            float acceleration = goalVelocity - curVel;
 
             _strafeDirection = _strafeDirection.normalized * acceleration * _strafeRollStrength;
             if (_playerCollision.Alive)
@@ -1274,7 +1274,6 @@ public partial class VehicleBehaviour : NetworkBehaviour
 
         _pitchPercentage = pitchPower;
         _rollPercentage = rollPower;
-        float vPercent = GetDefaultVelocityPercentage();
     }
 
     private void Thrust(float engL, float engR, float horInput, float verInput, float breaking)
@@ -1459,13 +1458,13 @@ public partial class VehicleBehaviour : NetworkBehaviour
 
     private void SlipStreamEffect()
     {
-        int FirstOne = _objectManager.RaceTrackManager.GetPlayerIndexInfront(_playerID);
-        if (FirstOne < 0)
+        int playerInFrontIndex = _objectManager.RaceTrackManager.GetPlayerIndexInfront(_playerID);
+        if (playerInFrontIndex < 0)
         {
             return;
         }
-        Vector3 targetPosition = _objectManager.AllPlayerShips[FirstOne].transform.position;
-        Vector3 targetVelocity = _objectManager.AllPlayerVehicleBehaviour[FirstOne].GetSpeedVector();
+        Vector3 targetPosition = _objectManager.AllPlayerShips[playerInFrontIndex].transform.position;
+        Vector3 targetVelocity = _objectManager.AllPlayerVehicleBehaviour[playerInFrontIndex].GetSpeedVector();
 
         Vector3 targetDirection = targetPosition - ThisTransform.position;
         float magnitude = targetDirection.magnitude;
@@ -1591,7 +1590,7 @@ public partial class VehicleBehaviour : NetworkBehaviour
                 if (env && _trapTimer <= 0)
                 {
                     _trapTimer = 1f;
-                    int countDown = trap.Trigger(_playerID, false);
+                    int trapCost = trap.Trigger(_playerID, false);
                     if (GameManager.Instance.IsControlledPlayer(_playerID))
                     {
                         AchievementManager.UnlockAchievement(Achievement.TriggeredTrap);
@@ -1599,10 +1598,10 @@ public partial class VehicleBehaviour : NetworkBehaviour
                     _trapTriggered = true;
                     AudioManager.Instance.PlayTrapTriggeredSound(_playerID);
                     _trapTriggeredResetTimer = 1;
-                    _numPickups -= countDown;
+                    _numPickups -= trapCost;
                     if (_onShipUi != null)
                     {
-                        _onShipUi.RemovePowerDot(countDown);
+                        _onShipUi.RemovePowerDot(trapCost);
                         _onShipUi.SetShield(_shieldColor);
                     }
                     GameManager.Instance.TrapTriggerd(_playerID);
@@ -1706,7 +1705,7 @@ public partial class VehicleBehaviour : NetworkBehaviour
         _strafeRollTimer = _strafeRollStartTime;
         _strafingLeft = left;
         _rollingLeft = left;
-        _starfingStart = DebugTestValue;
+        _starfingStart = _strafeStartDuration;
         _isRolling = roll;
         _strafeRollStrength = StrengthMultiplier;
 
