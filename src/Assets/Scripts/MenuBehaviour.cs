@@ -433,40 +433,40 @@ public class MenuBehaviour : MonoBehaviour
         startbutton.GetComponent<Button>().Select();
 
 
-        float minus = AudioManager.Instance.MusicVolume * 10;
-        if (minus > 0)
+        float musicLevel = AudioManager.Instance.MusicVolume * 10;
+        if (musicLevel > 0)
         {
-            _currentMusicVolume.text = minus.ToString("##");
+            _currentMusicVolume.text = musicLevel.ToString("##");
         }
         else
         {
             _currentMusicVolume.text = "0";
         }
 
-        float minusSFX = AudioManager.Instance.SFXRacingVolume * 10;
-        if (minusSFX > 0)
+        float sfxLevel = AudioManager.Instance.SFXRacingVolume * 10;
+        if (sfxLevel > 0)
         {
-            _CurrentSFXVolume.text = minusSFX.ToString("##");
+            _CurrentSFXVolume.text = sfxLevel.ToString("##");
         }
         else
         {
             _CurrentSFXVolume.text = "0";
         }
 
-        float minusMaster = AudioManager.Instance.MasterVolume * 10;
-        if (minusMaster > 0)
+        float masterLevel = AudioManager.Instance.MasterVolume * 10;
+        if (masterLevel > 0)
         {
-            _CurrentMasterVolume.text = minusMaster.ToString("##");
+            _CurrentMasterVolume.text = masterLevel.ToString("##");
         }
         else
         {
             _CurrentMasterVolume.text = "0";
         }
 
-        float minusVoice = AudioManager.Instance.VoiceVolume * 10;
-        if (minusVoice > 0)
+        float voiceLevel = AudioManager.Instance.VoiceVolume * 10;
+        if (voiceLevel > 0)
         {
-            _CurrentVoiceVolume.text = minusVoice.ToString("##");
+            _CurrentVoiceVolume.text = voiceLevel.ToString("##");
         }
         else
         {

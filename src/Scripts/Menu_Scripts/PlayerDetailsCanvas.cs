@@ -74,8 +74,8 @@ public class PlayerDetailsCanvas : MonoBehaviour {
 
             if (_gameSetupSubPanel != null)
             {
-                var thana = _gameSetupSubPanel.GetComponent<GameConfigurationOptions>();
-                thana.SetplayerInputField(_displayName);
+                var gameConfigurationOptions = _gameSetupSubPanel.GetComponent<GameConfigurationOptions>();
+                gameConfigurationOptions.SetplayerInputField(_displayName);
             }
 
             if (_accountMenu != null)

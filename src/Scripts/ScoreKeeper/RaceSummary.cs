@@ -411,7 +411,7 @@ public class RaceSummary : MonoBehaviour
 
         for (int i = 0; i < _totalNumberOfPlayer; i++)
         {
-            CampaignContestant special = CampaignManager.Instance.ContestantLeaderboardInfo[i];
+            CampaignContestant contestant = CampaignManager.Instance.ContestantLeaderboardInfo[i];
 
             GameObject obj = Instantiate(_individualLeadboardStatsPanel, Vector3.zero, Quaternion.identity);
             obj.transform.SetParent(_summaryOverviewLeaderboardStatsPanel.transform, false);
@@ -419,13 +419,13 @@ public class RaceSummary : MonoBehaviour
 
             singleScript.PositionText.text = (i + 1).ToString();
 
-            if (special != null && special.Name != null)
+            if (contestant != null && contestant.Name != null)
             {
-                singleScript.NameText.text = special.Name.ToString();
-                singleScript.TracktimeText.text = special.Score.ToString();
+                singleScript.NameText.text = contestant.Name.ToString();
+                singleScript.TracktimeText.text = contestant.Score.ToString();
             }
 
-            if ((object)special == (object)CampaignManager.Instance.Player)
+            if (contestant == CampaignManager.Instance.Player)
             {
                 Color summaryColor = GameSetupScript.Instance.GetSummaryColor();
                 singleScript.PositionText.color = summaryColor;

@@ -39,8 +39,8 @@ public partial class ButtonImageSwitcher : MonoBehaviour
 
     private void SetControllerImage()
     {
-        string eventTemp = GameInputManager.GetController(0);
-        if (eventTemp.Equals("-") || eventTemp.Equals("Keyboard"))       //Is keyboard or no controller connected
+        string controllerName = GameInputManager.GetController(0);
+        if (controllerName.Equals("-") || controllerName.Equals("Keyboard"))       //Is keyboard or no controller connected
         {
             if (_keyBoardControllerImage == null)
             {
@@ -69,7 +69,7 @@ public partial class ButtonImageSwitcher : MonoBehaviour
 
 
         }
-        else if (eventTemp.Equals("Wireless Controller")) //Is PS 4 controller
+        else if (controllerName.Equals("Wireless Controller")) //Is PS 4 controller
         {
             _targetImage.gameObject.SetActive(true);
 

@@ -153,12 +153,12 @@ public class ObjectManager : MonoBehaviour {
 							_randnr = PlayerStartLocations.Length - CampaignManager.Instance.ContestantLeaderboardInfo [j].Position;
 						}
 					} else {
-						int kappa = 0;
+						int attempts = 0;
 						while (_randomStartPositionList [_randnr] == true) {
 
 							_randnr = Random.Range (0, Gmgr.GetNrofPlayers ());
-							kappa++;
-							if (kappa > (3 * Gmgr.GetNrofPlayers ())) {
+							attempts++;
+							if (attempts > (3 * Gmgr.GetNrofPlayers ())) {
 								Debug.LogError ("WhileLoopTaking to Long ObjectManager::LoadObjects::GenerateStartPositions");
 							}
 						}

@@ -273,7 +273,7 @@ public class GamesparksClientControl : MonoBehaviour
             
             int challengeIndex = LobbyMainMenu.Instance.Challenges.FindIndex(x => x.ChallengeID.Equals(ChallengeID));
 
-            LobbyMainMenu.FriendsInfo friend = challengeIndex > -1 ? friend = LobbyMainMenu.Instance.Challenges[challengeIndex] : new LobbyMainMenu.FriendsInfo();
+            LobbyMainMenu.FriendsInfo friend = challengeIndex > -1 ? LobbyMainMenu.Instance.Challenges[challengeIndex] : new LobbyMainMenu.FriendsInfo();
 
             friend.ChallengeID = ChallengeID;
 
@@ -653,7 +653,7 @@ public class GamesparksClientControl : MonoBehaviour
         {
             authenticateSucces = false;
             var errors = GamesparksManager.Instance.Response.Errors.GetString("error");
-            var username = GamesparksManager.Instance.Response.Errors.GetString("DETAILS");
+            var details = GamesparksManager.Instance.Response.Errors.GetString("DETAILS");
             if (errors != null)
             {
                 if (errors.Contains("timeout"))
@@ -666,7 +666,7 @@ public class GamesparksClientControl : MonoBehaviour
                 }
             }
 
-            if (username != null)
+            if (details != null)
             {
                 Debug.Log("Wrong User or Password...");
             }

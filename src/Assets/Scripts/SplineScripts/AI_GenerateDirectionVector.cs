@@ -154,8 +154,8 @@ public partial class AI_GenerateDirectionVector : MonoBehaviour {
         float trackpercentage = ObjectManager.Instance.RaceTrackManager.GetPlayerTrackPercentage(_playerID);
         for (int i = 0; i < ObjectManager.Instance.AITargetStructure._AITargets.Length; i++) {
             for (int j = 0; j < ObjectManager.Instance.AITargetStructure._AITargets[i].Length; j++) {
-                float diffValue = ObjectManager.Instance.AITargetStructure._AITargetspercentages[i][j];
-                if ((Mathf.Abs(trackpercentage - diffValue) > 0.3f)&& ((trackpercentage - diffValue) <0.8f) || ((diffValue<trackpercentage)&&((trackpercentage - diffValue) < 0.8f))) {
+                float targetPercentage = ObjectManager.Instance.AITargetStructure._AITargetspercentages[i][j];
+                if ((Mathf.Abs(trackpercentage - targetPercentage) > 0.3f)&& ((trackpercentage - targetPercentage) <0.8f) || ((targetPercentage<trackpercentage)&&((trackpercentage - targetPercentage) < 0.8f))) {
                     continue;
                 }
                 float distance = (ObjectManager.Instance.AITargetStructure._AITargets[i][j].position - transform.position).magnitude;

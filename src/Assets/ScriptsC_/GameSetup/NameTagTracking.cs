@@ -104,7 +104,7 @@ public class NameTagTracking : MonoBehaviour
             float temp = Mathf.Abs(_raceTrackManager.GetRelativeDistancePercentage(trackindex, _playerNumber)) / _minDistancePerc;
             _blending.alpha = Mathf.Pow((1.0f - temp), 2);
             
-            var screenPos = ObjectManager.Instance.AllPlayerShips[trackindex].transform.position;
+            var opponentPosition = ObjectManager.Instance.AllPlayerShips[trackindex].transform.position;
             RacePosition = ObjectManager.Instance.RaceTrackManager.GetPlace(trackindex);
             //update text: 
             if (_oldIndex != trackindex)
@@ -112,13 +112,13 @@ public class NameTagTracking : MonoBehaviour
                 _oppponentText.text = ToOrdinal(RacePosition) + "\n " + PlayerMessageScript.ShortName(ObjectManager.Instance.AllPlayers[trackindex].GetComponent<PlayerObjectConfiguration>()._name);
             }
 
-            var ViewportPosition = _cam.WorldToViewportPoint(screenPos);
+            var ViewportPosition = _cam.WorldToViewportPoint(opponentPosition);
             Vector2 WorldObject_ScreenPosition = new Vector2(ViewportPosition.x * _canvas.sizeDelta.x - (_canvas.sizeDelta.x * 0.5f), ViewportPosition.y * _canvas.sizeDelta.y - (_canvas.sizeDelta.y * 0.5f));
 
             _trans.anchoredPosition = WorldObject_ScreenPosition + _offset;
             if(_player != null)
             {
-                float diffz = Vector3.Dot(_cam.transform.forward.normalized, Vector3.Normalize(screenPos - _cam.transform.position));
+                float diffz = Vector3.Dot(_cam.transform.forward.normalized, Vector3.Normalize(opponentPosition - _cam.transform.position));
 
                 if(diffz < 0)
                 { //off screen

@@ -84,24 +84,24 @@ public partial class TutorialSubPanel : MonoBehaviour
     private IEnumerator playVideo()
     {
 
-        RawImage _image = TutorialPanels[_currentPanel].GetComponentInChildren<RawImage>();
-        VideoPlayer _player = TutorialPanels[_currentPanel].GetComponent<VideoPlayer>();
-        _player.source = VideoSource.VideoClip;
-        _player.audioOutputMode = VideoAudioOutputMode.AudioSource;
-        _player.EnableAudioTrack(0, false);
+        RawImage image = TutorialPanels[_currentPanel].GetComponentInChildren<RawImage>();
+        VideoPlayer videoPlayer = TutorialPanels[_currentPanel].GetComponent<VideoPlayer>();
+        videoPlayer.source = VideoSource.VideoClip;
+        videoPlayer.audioOutputMode = VideoAudioOutputMode.AudioSource;
+        videoPlayer.EnableAudioTrack(0, false);
 
-        _player.Prepare();
+        videoPlayer.Prepare();
 
-        _image.color = new Color(0f, 0f, 0f, 0f);
+        image.color = new Color(0f, 0f, 0f, 0f);
 
-        while (!_player.isPrepared)
+        while (!videoPlayer.isPrepared)
         {
             yield return null;
         }
 
-        _image.color = new Color(0f, 0f, 0f, 0f);
-        _image.texture = _player.texture;
-        _image.color = Color.white;
-        _player.Play();
+        image.color = new Color(0f, 0f, 0f, 0f);
+        image.texture = videoPlayer.texture;
+        image.color = Color.white;
+        videoPlayer.Play();
     }
 }

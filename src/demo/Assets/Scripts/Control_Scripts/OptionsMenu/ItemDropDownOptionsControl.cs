@@ -25,11 +25,11 @@ public class ItemDropDownOptionsControl : MonoBehaviour
 
     public void AddOption(string optionText)
     {
-        TMP_Dropdown.OptionData _options = new TMP_Dropdown.OptionData();
+        TMP_Dropdown.OptionData option = new TMP_Dropdown.OptionData();
 
-        _options.text = optionText;
+        option.text = optionText;
 
-        _dropdown.options.Add(_options);
+        _dropdown.options.Add(option);
 
     }
 

@@ -650,21 +650,21 @@ public partial class OnShipUI : MonoBehaviour
         DangerIndicator.SetActive(true);
 
         _distance = _incomingDangerObject.transform.position - _ship.transform.position;
-        float distanceBehindMagnitude = _distance.magnitude;
+        float dangerDistance = _distance.magnitude;
 
-        if (distanceBehindMagnitude > _incomingDangerInfo.MaxDistance || distanceBehindMagnitude < _incomingDangerInfo.MinDistance)
+        if (dangerDistance > _incomingDangerInfo.MaxDistance || dangerDistance < _incomingDangerInfo.MinDistance)
         {
             DangerIndicator.SetActive(false);
             return;
         }
 
-        alphamodifier.a = Mathf.Clamp(1 - (distanceBehindMagnitude - _incomingDangerInfo.MinDistance) / (_incomingDangerInfo.MaxDistance), 0.5f, 1);
+        alphamodifier.a = Mathf.Clamp(1 - (dangerDistance - _incomingDangerInfo.MinDistance) / (_incomingDangerInfo.MaxDistance), 0.5f, 1);
 
         DangerIndicator.GetComponentInChildren<Image>().color = alphamodifier;
 
-        _scale.x = Mathf.Clamp(2.2f * (1 - ((distanceBehindMagnitude - _incomingDangerInfo.MinDistance) / (_incomingDangerInfo.MaxDistance))), 0.2f, 10);
-        _scale.y = Mathf.Clamp(2.2f * (1 - ((distanceBehindMagnitude - _incomingDangerInfo.MinDistance) / (_incomingDangerInfo.MaxDistance))), 0.2f, 10);
-        _scale.z = Mathf.Clamp(2.2f * (1 - ((distanceBehindMagnitude - _incomingDangerInfo.MinDistance) / (_incomingDangerInfo.MaxDistance))), 0.2f, 10);
+        _scale.x = Mathf.Clamp(2.2f * (1 - ((dangerDistance - _incomingDangerInfo.MinDistance) / (_incomingDangerInfo.MaxDistance))), 0.2f, 10);
+        _scale.y = Mathf.Clamp(2.2f * (1 - ((dangerDistance - _incomingDangerInfo.MinDistance) / (_incomingDangerInfo.MaxDistance))), 0.2f, 10);
+        _scale.z = Mathf.Clamp(2.2f * (1 - ((dangerDistance - _incomingDangerInfo.MinDistance) / (_incomingDangerInfo.MaxDistance))), 0.2f, 10);
 
         DangerIndicator.GetComponentInChildren<Image>().transform.localScale = _scale;
 
