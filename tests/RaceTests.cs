@@ -68,7 +68,7 @@ public class RaceTests : WorldTest
         Assert.False(ObjectManager.Instance.AllPlayerShips[0].GetComponent<PlayerCollision>().Alive);
         Assert.Equal(Name(1), GameManager.Instance.RaceWinner);
         // finished in first place: the winner's name goes to the HUD
-        Assert.Equal(Name(1), typeof(PlayerCanvas).GetField("_nameText", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null));
+        Assert.Equal(Name(1), typeof(PlayerCanvas).GetField("_winnerName", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null));
 
         race.Drive(speeds, () => ObjectManager.Instance.RaceSummaryScreen.activeSelf);
         // the last ship out ends in the winner's frame: the winner still comes first, then the reverse order of elimination

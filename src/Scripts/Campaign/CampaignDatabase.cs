@@ -42,28 +42,28 @@ public class CampaignDatabase : MonoBehaviour
         data.PlayerInfo = CampaignManager.Instance.Player;
     }
 
-    void SendCampaignCupsValue(CampaignDatabaseData data,List<CampaignCup> CupInfos)
+    void SendCampaignCupsValue(CampaignDatabaseData data,List<CampaignCup> campaignCups)
     {
-        for(int i = 0; i < CupInfos.Count; i++)
+        for(int i = 0; i < campaignCups.Count; i++)
         {
             CupInfo info;
             info.currentCup = i;
-            info.currentLevel = CupInfos[i].currentLevel;
-            info.HasWon = CupInfos[i].HasWon;
-            info.IsLocked = CupInfos[i].IsLocked;
+            info.currentLevel = campaignCups[i].currentLevel;
+            info.HasWon = campaignCups[i].HasWon;
+            info.IsLocked = campaignCups[i].IsLocked;
             data.CupInfos.Add(info);
         }
     }
 
-    void SendCampaignBotsValue(CampaignDatabaseData data,List<CampaignBot> BotInfos)
+    void SendCampaignBotsValue(CampaignDatabaseData data,List<CampaignBot> campaignBots)
     {
-        for (int i = 0; i < BotInfos.Count; i++)
+        for (int i = 0; i < campaignBots.Count; i++)
         {
             BotInfo info;
-            info.Position = BotInfos[i].Position;
-            info.Score = BotInfos[i].Score;
-            info.Name = BotInfos[i].Name;
-            info.VehicleConfig = BotInfos[i].VehicleConfig;
+            info.Position = campaignBots[i].Position;
+            info.Score = campaignBots[i].Score;
+            info.Name = campaignBots[i].Name;
+            info.VehicleConfig = campaignBots[i].VehicleConfig;
             data.BotInfos.Add(info);
         }
     }
@@ -82,13 +82,13 @@ public class CampaignDatabase : MonoBehaviour
         }
     }
 
-    void SendLevelValue(CampaignDatabaseData data, List<LevelData> LevelInfos)
+    void SendLevelValue(CampaignDatabaseData data, List<LevelData> levelDataList)
     {
-        for (int i = 0; i < LevelInfos.Count; i++)
+        for (int i = 0; i < levelDataList.Count; i++)
         {
             LevelInfo info;
-            info.PBRecord = LevelInfos[i].PBRecord;
-            info.WRRecord = LevelInfos[i].WRRecord;
+            info.PBRecord = levelDataList[i].PBRecord;
+            info.WRRecord = levelDataList[i].WRRecord;
             data.LevelInfos.Add(info);
         }
     }
@@ -120,51 +120,51 @@ public class CampaignDatabase : MonoBehaviour
 
     IEnumerator TakeCampaignCupsValue(List<CupInfo> CupInfos)
     {
-        List<CampaignCup> campaignData = CampaignData.Instance.CampaignCups;
+        List<CampaignCup> campaignCups = CampaignData.Instance.CampaignCups;
         for (int i = 0; i < CupInfos.Count; i++)
         {
-            if (campaignData.Count == i)
+            if (campaignCups.Count == i)
             {
-                campaignData.Add(new CampaignCup());
+                campaignCups.Add(new CampaignCup());
             }
-            campaignData[i].CupNr = i;
-            campaignData[i].currentLevel = CupInfos[i].currentLevel;
-            campaignData[i].HasWon = CupInfos[i].HasWon;
-            campaignData[i].IsLocked = CupInfos[i].IsLocked;
+            campaignCups[i].CupNr = i;
+            campaignCups[i].currentLevel = CupInfos[i].currentLevel;
+            campaignCups[i].HasWon = CupInfos[i].HasWon;
+            campaignCups[i].IsLocked = CupInfos[i].IsLocked;
             yield return null;
         }
     }
 
     IEnumerator TakeCampaignBotsValue(List<BotInfo> BotInfos)
     {
-        List<CampaignBot> campaignData = CampaignData.Instance.CampaignBots;
+        List<CampaignBot> campaignBots = CampaignData.Instance.CampaignBots;
         for (int i = 0; i < BotInfos.Count; i++)
         {
-            if (campaignData.Count == i)
+            if (campaignBots.Count == i)
             {
-                campaignData.Add(new CampaignBot());
+                campaignBots.Add(new CampaignBot());
             }
-            campaignData[i].Position = BotInfos[i].Position;
-            campaignData[i].Score = BotInfos[i].Score;
-            campaignData[i].Name = BotInfos[i].Name;
-            campaignData[i].VehicleConfig = BotInfos[i].VehicleConfig;
+            campaignBots[i].Position = BotInfos[i].Position;
+            campaignBots[i].Score = BotInfos[i].Score;
+            campaignBots[i].Name = BotInfos[i].Name;
+            campaignBots[i].VehicleConfig = BotInfos[i].VehicleConfig;
             yield return null;
         }
     }
 
     IEnumerator TakeCurrentCupValue(CupInfo CurrentCup)
     {
-        CampaignCup campaignData;
+        CampaignCup cup;
         if(CurrentCup.currentCup < 0)
         {
-            campaignData = null;
+            cup = null;
         }
         else
         {
-            campaignData = CampaignData.Instance.CampaignCups[CurrentCup.currentCup];
+            cup = CampaignData.Instance.CampaignCups[CurrentCup.currentCup];
         }
             
-        CampaignManager.Instance.SetCurrentCup(campaignData);
+        CampaignManager.Instance.SetCurrentCup(cup);
 
         yield return null;
     }

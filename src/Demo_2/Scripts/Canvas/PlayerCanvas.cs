@@ -15,10 +15,10 @@ public class PlayerCanvas : MonoBehaviour
     
     private int _playerID = -1;
     private string _playerName;
-    private static string _nameText;
+    private static string _winnerName;
     private bool _isControlled = true;
     private Canvas _canvas;
-    private int _playerNBR;
+    private int _numberOfPlayers;
     private float Scale = 0.5f;
 
 
@@ -66,8 +66,8 @@ public class PlayerCanvas : MonoBehaviour
     void Start()
     {
         _canvas = GetComponent<Canvas>();
-        _playerNBR = GameManager.Instance.NumberOfPlayers;
-        if (!GameSetupScript.Instance.OnlineMode && _playerNBR > 2)
+        _numberOfPlayers = GameManager.Instance.NumberOfPlayers;
+        if (!GameSetupScript.Instance.OnlineMode && _numberOfPlayers > 2)
         {
             _canvas.scaleFactor = Scale;
         }
@@ -83,7 +83,7 @@ public class PlayerCanvas : MonoBehaviour
             _restartTimer.text = GameManager.Instance.GetRestartTime();
         }
         
-        if (!GameSetupScript.Instance.OnlineMode && _playerNBR > 2)
+        if (!GameSetupScript.Instance.OnlineMode && _numberOfPlayers > 2)
         {
             _canvas.scaleFactor = Scale;
         }
@@ -128,21 +128,21 @@ public class PlayerCanvas : MonoBehaviour
 
     public static void SetInfo(string winnerName)
     {
-        _nameText = winnerName;
+        _winnerName = winnerName;
     }
 
     public void DisplayInfo()
     {
-        if (_nameText == null || _nameText == null)
+        if (_winnerName == null || _winnerName == null)
             return;
         
         _info.gameObject.SetActive(true);
         string info = "{0} has finished first";
-        if(_nameText.Equals(_playerName))
+        if(_winnerName.Equals(_playerName))
             info = "You won";
         _info.text = info;
         _info.GetComponent<I2.Loc.Localize>().SetTerm(info);
-        _info.text = string.Format(_info.text, PlayerMessageScript.ShortName(_nameText));
+        _info.text = string.Format(_info.text, PlayerMessageScript.ShortName(_winnerName));
     }
     
     public void SetPlayerID(int playerIndex)
