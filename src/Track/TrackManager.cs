@@ -1043,7 +1043,7 @@ public partial class TrackManager : MonoBehaviour
         {
             return -1;
         }
-        float resultPercentage = (float)ProjectAll_Thread(ref position, ref splineIndex, ref subSplineIndex);
+        float resultPercentage = ProjectAll_Thread(ref position, ref splineIndex, ref subSplineIndex);
 
         if (resultPercentage < 0)
         {
@@ -1640,18 +1640,17 @@ public partial class TrackManager : MonoBehaviour
         }
 
         //Calculates the lap time
-        float playerCurrentTime = 0;
-        playerCurrentTime = GameManager.Instance.RaceTime;
+        float playerCurrentTime = GameManager.Instance.RaceTime;
         float CurrentLapTime;
         //get how long all previous laps took
         if (_playerLapsArr[playerID].Count > 0)
         {
-            float eachPlayersTime = 0f;
+            float previousLapsTime = 0f;
             for (int j = 0; j < _playerLapsArr[playerID].Count; j++)
             {
-                eachPlayersTime += _playerLapsArr[playerID][j];
+                previousLapsTime += _playerLapsArr[playerID][j];
             }
-            CurrentLapTime = playerCurrentTime - eachPlayersTime;
+            CurrentLapTime = playerCurrentTime - previousLapsTime;
         }
         else
         {
@@ -1826,16 +1825,12 @@ public partial class TrackManager : MonoBehaviour
                 temp += _playerLapsArr[playerID][j];
             }
         }
-        float temp2 = GameManager.Instance.RaceTime - temp;
-        return temp2;
+        return GameManager.Instance.RaceTime - temp;
     }
 
     public float GetCurrentCountDown(int playerID)
     {
-        float ccd = 0;
-        ccd = Math.Max(0, GameManager.Instance.OriginalCountDown - (GameManager.Instance.RaceTime - _TotalCheckpointTime[playerID]));
-        float ccdmax = Mathf.Max(0, ccd);
-        return ccdmax;
+        return Math.Max(0, GameManager.Instance.OriginalCountDown - (GameManager.Instance.RaceTime - _TotalCheckpointTime[playerID]));
 
     }
 
@@ -2193,8 +2188,8 @@ public partial class TrackManager : MonoBehaviour
 
                 if (CheckPoints[i].Prefabs != null)
                 {
-                    GameObject asyncObj = (GameObject)Instantiate(CheckPoints[i].Prefabs, position, rotation);
-                    asyncObj.transform.name = "Checkpoint_" + i +"_"+ k;
+                    GameObject checkpointObject = Instantiate(CheckPoints[i].Prefabs, position, rotation);
+                    checkpointObject.transform.name = "Checkpoint_" + i +"_"+ k;
                 }
             }
         }
