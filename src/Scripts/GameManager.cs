@@ -305,8 +305,6 @@ public class GameManager : MonoBehaviour
             UnityEngine.Analytics.Experimental.AnalyticsEvent.LevelStart(sceneData.buildIndex, SceneManager.GetActiveScene().name, eventData);
 
 
-            eventData = new Dictionary<string, object>() { { string.Empty, string.Empty } };
-
             /*Do eventual thingies*/
             if (this == Instance && GameSetupScript.Instance.IsThisAGameScene())
             {

@@ -165,7 +165,7 @@ public class CampaignManager : MonoBehaviour {
         ContestantLeaderboardInfo.Add(Player);
         for (int i = 0; i < CampaignData.Instance.CampaignBots.Count; i++)
         {
-            CampaignContestant bot = (CampaignContestant) CampaignData.Instance.CampaignBots[i];
+            CampaignContestant bot = CampaignData.Instance.CampaignBots[i];
             ContestantLeaderboardInfo.Add(bot);
         }
     }
@@ -195,7 +195,7 @@ public class CampaignManager : MonoBehaviour {
         {
             CampaignData.Instance.CampaignBots[playerData.playerId - 1].Score += CampaignData.Instance.PointScoring[pos - 1];
             CampaignData.Instance.CampaignBots[playerData.playerId - 1].Position = pos;
-            ContestantLeaderboardInfo[playerData.playerId] = (CampaignContestant) CampaignData.Instance.CampaignBots[playerData.playerId - 1];
+            ContestantLeaderboardInfo[playerData.playerId] = CampaignData.Instance.CampaignBots[playerData.playerId - 1];
         }
     }
 

@@ -88,7 +88,6 @@ public partial class RetrieveColors : MonoBehaviour
         {
             if(mat.name.Contains("Ship_01_Primary"))
             {
-                Color test = mat.GetColor(_PrimaryColorID);
                 return mat.GetColor(_PrimaryColorID);
             }
         }

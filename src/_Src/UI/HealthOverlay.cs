@@ -42,8 +42,8 @@ public class HealthOverlay : MonoBehaviour
         var worldScreenWidth = worldScreenHeight / Screen.height * Screen.width;
 		
         transform.localScale = new Vector3(
-            (float)worldScreenWidth / width,
-            (float)worldScreenHeight / height,
+            worldScreenWidth / width,
+            worldScreenHeight / height,
             1f);
     }
 }

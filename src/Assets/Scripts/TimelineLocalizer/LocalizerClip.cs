@@ -23,7 +23,6 @@ public class LocalizerClip : PlayableAsset, ITimelineClipAsset
     public override Playable CreatePlayable(PlayableGraph graph, GameObject owner)
     {
         var playable = ScriptPlayable<LocalizerBehaviour>.Create(graph, template);
-        var clone = playable.GetBehaviour();
         return playable;
     }
 }

@@ -122,8 +122,7 @@ public class SpaceCannon : MonoBehaviour
     }
     public void VisualFire()
     {
-        GameObject projectile = Shot1;
-        GameObject go = Instantiate(projectile, transform.position, Quaternion.LookRotation((_targetPositionObj.transform.position - transform.position)));
+        GameObject go = Instantiate(Shot1, transform.position, Quaternion.LookRotation((_targetPositionObj.transform.position - transform.position)));
         go.GetComponent<BeamParam>().SetBeamParam(beamParam);
         AudioManager.Instance.PlayTrapLazerFire(ref _targetPositionObj);
         _nrShotsFired++;
