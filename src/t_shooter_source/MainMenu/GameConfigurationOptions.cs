@@ -291,7 +291,7 @@ public class GameConfigurationOptions : MonoBehaviour
     public void ClickPreviousRaceType()
     {
         int i = (int)_raceType - 1;
-        _raceType = i >= 0 ? (GameManager.RaceType)i : (GameManager.RaceType)( 4 + i);
+        _raceType = i >= 0 ? (GameManager.RaceType)i : (GameManager.RaceType)((int)GameManager.RaceType.Count + i);
         GameSetupScript.Instance.GetCurrentLevel().RaceMode = _raceType;
         _currentRaceTypeLocalize.SetTerm(_raceType.ToString());
         PlayerPrefs.SetInt("RaceMode", (int)GetCurrentRaceMode());
@@ -328,7 +328,7 @@ public class GameConfigurationOptions : MonoBehaviour
 
     public void ClickNextRaceType()
     {
-        _raceType = (GameManager.RaceType)(((int)_raceType + 1) % 4);
+        _raceType = (GameManager.RaceType)(((int)_raceType + 1) % (int)GameManager.RaceType.Count);
         _currentRaceTypeLocalize.SetTerm(_raceType.ToString());
         GameSetupScript.Instance.GetCurrentLevel().RaceMode = _raceType;
         PlayerPrefs.SetInt("RaceMode", (int)GetCurrentRaceMode());

@@ -67,22 +67,22 @@ public class DayNightSettings : MonoBehaviour
 
         switch (theSetting)
         {
-            case 0:
-                int buffer = Random.Range(0, 3);
-                if(buffer == 0)
+            case (int)DayNightMode.Random:
+                int randomMode = Random.Range(0, 3);
+                if(randomMode == 0)
                     SetDay();
-                else if(buffer == 1)
+                else if(randomMode == 1)
                     SetNight();
                 else 
                     SetEvening();
                 break;
-            case 1:
+            case (int)DayNightMode.Day:
                 SetDay();
                 break;
-            case 2:
+            case (int)DayNightMode.Night:
                 SetNight();
                 break;
-            case 3:
+            case (int)DayNightMode.Evening:
                 SetEvening();
                 break;
         }

@@ -41,7 +41,7 @@ public class LevelData
     public LevelData ()
     {
         //initialize record dictionary
-        for (int i = 0; i < 4; i++)
+        for (int i = 0; i < (int)GameManager.RaceType.Count; i++)
         {
             WRRecord.Add(((GameManager.RaceType)i).ToString(), 0);
             PBRecord.Add(((GameManager.RaceType)i).ToString(), 0);
