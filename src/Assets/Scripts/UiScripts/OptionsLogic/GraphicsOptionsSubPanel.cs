@@ -338,7 +338,6 @@ public class GraphicsOptionsSubPanel : MonoBehaviour
 		}
 		if(!_StartResolution.Equals(_resolution))
 		{
-			_changeResolution = true;
 			ActivateApplyButton();
 			return;
 		}
