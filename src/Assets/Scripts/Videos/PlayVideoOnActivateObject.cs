@@ -7,7 +7,6 @@ public class PlayVideoOnActivateObject : MonoBehaviour
     private void Awake()
     {
         GetComponent<VideoPlayer>().Stop();
-        GetComponent<VideoPlayer>().Play();
     }
 
     void OnEnable()
