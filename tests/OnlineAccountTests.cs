@@ -89,6 +89,11 @@ public class OnlineAccountTests : WorldTest
         Assert.Equal(SummaryColor, rows[1].NameText.color);
         Assert.NotEqual(SummaryColor, rows[0].NameText.color);
         Assert.NotEqual(SummaryColor, rows[2].NameText.color);
+
+        Manager.SetEloValue("Single", 1450);           // the player's score on that board
+        GSData elo = LastSent("LogEventRequest", "Set_Elo_Score");
+        Assert.Equal("Single", elo.GetString("Leaderboard"));
+        Assert.Equal(1450, elo.GetInt("SCORER"));
         Assert.False(Thrown());
     }
 

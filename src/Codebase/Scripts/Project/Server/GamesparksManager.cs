@@ -1530,7 +1530,7 @@ public class GamesparksManager : MonoBehaviour
         Response = null;
         new GameSparks.Api.Requests.LogEventRequest()
             .SetEventKey("Set_Elo_Score")
-            .SetEventAttribute(Leaderboard, "Leaderboard")
+            .SetEventAttribute("Leaderboard", Leaderboard)
             .SetEventAttribute("SCORER", value)
             .Send((response) =>
             {
