@@ -138,16 +138,18 @@ public class SaveTests : WorldTest, IDisposable
     }
 
     [Fact]
-    public void DamagedFileIsReplacedByANewSave()
+    public void AnUnreadableFileIsNotWrittenOverAtStartAndTheNextSaveReplacesIt()
     {
         SaveManager.SaveCredits(500);
         SaveManager.SaveAll();
-        File.WriteAllBytes(SaveFile, Enumerable.Range(0, 333).Select(i => (byte)(i * 7)).ToArray());
+        byte[] damaged = Enumerable.Range(0, 333).Select(i => (byte)(i * 7)).ToArray();
+        File.WriteAllBytes(SaveFile, damaged);
 
         StartGame();
         Assert.Equal(0, SaveManager.GetCredits());
         Assert.True(SaveManager.hasLoadedSaveFile());
         Assert.DoesNotContain(Host.Errors, e => e.StartsWith("Exception"));
+        Assert.Equal(damaged, File.ReadAllBytes(SaveFile));   // no blank save over it
 
         SaveManager.SaveCredits(40);
         SaveManager.SaveAll();

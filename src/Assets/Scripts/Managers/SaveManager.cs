@@ -130,7 +130,7 @@ public class SaveManager : MonoBehaviour {
         {
             _saveData = new SaveData();
             file.Close();
-            SetLoadedValues(true);
+            SetLoadedValues(false);
             Debug.LogError("errorReading SaveFile");
         }
 
