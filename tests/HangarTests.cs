@@ -55,7 +55,8 @@ public class HangarTests : WorldTest
                 Group("Dissolve", AntigravItemType.Disolve, 1), Group("Edge", AntigravItemType.Edge, 1)
             }.ToList());
             Host.SetField(db, "_textureItems", Enumerable.Range(0, 4).Select(i => new AntigravSetTexture { TextureNr = i, BaseColorTexture = new Texture() }).ToList());
-            Host.SetField(db, "_shipList", new[] { new AntigravShipItem { ItemNr = 0, ItemName = "Ship0", ShipMesh = new Mesh(), Acceleration = 0.1f } }.ToList());
+            Host.SetField(db, "_shipList", new[] { new AntigravShipItem { ItemNr = 0, ItemName = "Ship0", ShipMesh = new Mesh(), Acceleration = 0.1f },
+                new AntigravShipItem { ItemNr = 1, ItemName = "Ship1", ShipMesh = new Mesh() } }.ToList());
             Host.SetField(db, "_wingList", new[]
             {
                 new AntigravWingItem { ItemNr = 0, ItemName = "Wing0", WingMesh = new Mesh(), DefaultTextureNr = 1 },
@@ -230,6 +231,17 @@ public class HangarTests : WorldTest
         Assert.Equal((1, 1), (back.Ship.CurrentShipConfig.WingNr, back.Ship.CurrentShipConfig.PrimColorNr));
         Assert.Same(ItemDatabase.Instance.ItemData.WingList[1].WingMesh, back.Parts[1].mesh);
         Assert.Equal(Red, back.Parts[2].GetComponent<Renderer>().material.GetColor("_PrimaryColor"));
+
+        // another ship picked, and the menu left without saving: the saved ship comes back as it was saved
+        back.Items.GenerateButtons(0);
+        Host.Frames(1);
+        ClickGroup(back, AntigravItemType.Ship);
+        ItemButton(back, 1).ItemButton.onClick.Invoke();
+        Assert.Equal(1, back.Ship.CurrentShipConfig.ShipNr);
+        SceneManager.LoadScene("MenuScene");
+        Host.Frames(1);
+        Hangar again = BuildMenu();
+        Assert.Equal((0, 1, 1), (again.Ship.CurrentShipConfig.ShipNr, again.Ship.CurrentShipConfig.WingNr, again.Ship.CurrentShipConfig.PrimColorNr));
         Assert.Empty(Host.Errors);
     }
 

@@ -46,8 +46,6 @@ public class ConfigureShip : MonoBehaviour
     {
         SetPart(_shipPart, mesh, baseColor, rma, normal, glowEdgeMask, glowSelectorValue);
         CurrentShipConfig.ShipNr = shipNr;
-        //the chosen ship is the current one: its saved configuration is the one loaded back
-        PlayerPrefs.SetInt("ShipNr", shipNr);
         RecalculateStats();
     }
 
